@@ -1356,15 +1356,15 @@ namespace CyneRel
                                 smLat = "S";
                             }
 
-                            phiStart = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatStart", "").ToString();
+                            phiStart = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatStart", "--°--'--''").ToString();
                             // Prev is read from the End value before End is overwritten below.
                             // Reordering these reads would make Prev equal to the current fix and
                             // the course meaningless.
                             phiPrev = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatEnd", "").ToString();
                             phiEnd = position.LatitudeInDegreesMinutesSeconds.Degrees + "°" + position.LatitudeInDegreesMinutesSeconds.Minutes + "'" + Math.Round(position.LatitudeInDegreesMinutesSeconds.Seconds).ToString() + "'' " + smLat;
 
-                            phiStartD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatStartD", ""));
-                            phiPrevD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatEndD", ""));
+                            phiStartD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatStartD", "0"));
+                            phiPrevD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LatEndD", "0"));
                             phiEndD = position.Latitude;
 
                             Microsoft.Win32.Registry.SetValue(keyLocalDC, "BL_GPS_LatStart", phiStart);
@@ -1393,12 +1393,12 @@ namespace CyneRel
                                 smLon = "W";
                             }
 
-                            lamStart = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonStart", "").ToString();				
+                            lamStart = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonStart", "--°--'--''").ToString();				
                             lamPrev = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonEnd", "").ToString();	
                             lamEnd = position.LongitudeInDegreesMinutesSeconds.Degrees + "°" + position.LongitudeInDegreesMinutesSeconds.Minutes + "'" + Math.Round(position.LongitudeInDegreesMinutesSeconds.Seconds).ToString() + "'' " + smLon;
 
-                            lamStartD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonStartD", ""));
-                            lamPrevD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonEndD", ""));
+                            lamStartD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonStartD", "0"));
+                            lamPrevD = Convert.ToDouble(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_LonEndD", "0"));
                             lamEndD = position.Longitude;
 
                             Microsoft.Win32.Registry.SetValue(keyLocalDC, "BL_GPS_LonStart", lamStart);
