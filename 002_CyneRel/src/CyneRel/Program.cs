@@ -93,8 +93,8 @@ namespace CyneRel
         private static string Minuty = "";
         private static string Secundy = "";
 
-        private static double SeaAltitudeMin = 0;
-        private static double SeaAltitudeMax = 0;
+        private static double SeaAltitudeMin = double.MaxValue;
+        private static double SeaAltitudeMax = double.MinValue;
 
         private static string Lat = "";
         private static string Lon = "";
