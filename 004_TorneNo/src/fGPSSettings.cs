@@ -1378,7 +1378,7 @@ namespace TorneNo
                 // FormatException on empty or non-numeric text and OverflowException on values
                 // beyond Int32, and this branch has no catch.
                 Registry.SetValue(keyLocalDC, "BL_GPS_MaxSpeedD", Convert.ToInt32(tbMaxSpeed.Text), Microsoft.Win32.RegistryValueKind.DWord);
-                Registry.SetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", "500");
+                Registry.SetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", tbDalnostSpeedCam.Text);
                 GetRegDate();
                 UpdateTimeSpeed();
             }
