@@ -843,6 +843,7 @@ namespace TorneNo
             Localization();
 
 			GetRegDate();
+			UpdateGPS();
 
 			tcSettings.SelectedIndex = 0;
 		}
