@@ -1501,6 +1501,7 @@ namespace TorneNo
         /// Layout matches the native PROCESS_INFORMATION structure: two handles followed by two
         /// ids. As a class it is marshaled by reference, so the native call fills these fields.
         /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
         public class ProcessInfo
         {
             public IntPtr hProcess;
