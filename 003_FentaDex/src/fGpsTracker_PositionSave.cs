@@ -339,10 +339,9 @@ namespace FentaDex
                     // writer that follows starts from zero bytes.
                     FileStream fstream = new FileStream(FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                     fstream.Close();
-                    // The declaration names windows-1251 while the writer uses Encoding.Unicode;
-                    // the byte order mark written by the writer decides how the file is read back
-                    // by XmlDocument.Load.
-                    using (StreamWriter streamWriter = new StreamWriter(FileName, true, Encoding.Unicode))
+                    // The file is written in windows-1251, the encoding its declaration names, so
+                    // XmlDocument.Load reads it back as declared.
+                    using (StreamWriter streamWriter = new StreamWriter(FileName, true, Encoding.GetEncoding("windows-1251")))
                     {
                         // Commas become dots across the whole skeleton before writing; it holds no
                         // commas, so the header text is unchanged.
