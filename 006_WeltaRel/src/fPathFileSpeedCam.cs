@@ -196,7 +196,7 @@ namespace WeltaRel
 			LV_ProgramList.Items.Clear();
 			// Index 0 (folder icon) and 1 (file icon) are the only images added at setup, so with
 			// two images this loop removes nothing.
-			for (int cnt = 1; cnt < imageList1.Images.Count; cnt++)
+			for (int cnt = 2; cnt < imageList1.Images.Count; cnt++)
 			{
 				imageList1.Images.RemoveAt(cnt);
 			}
