@@ -1,0 +1,457 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.Win32;
+using Mono.Data.Sqlite;
+using Xunit;
+
+namespace Tests
+{
+    public class WaypointTests
+    {
+        [Fact]
+        public void F1_save_appends_the_shown_position_to_mypoints()
+        {
+            string tracks = Phone.TempFolder();
+            string file = Path.Combine(tracks, "mypoints.wpt");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_PathTrack", tracks);
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_LatPrev", "55°45'5'' N");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_LonPrev", "37°36'5'' E");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_LatPrevD", "55.7515");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_LonPrevD", "37.6015");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_Altimetr2", "165");
+
+            foreach (string name in new[] { "Home", "Work" })
+            {
+                FentaDex.fGpsTracker_PositionSave form = new FentaDex.fGpsTracker_PositionSave();
+                form.Show();
+                Assert.Equal("55°45'5'' N", Phone.Field<TextBox>(form, "tbLatitude").Text);
+                Assert.Equal("37°36'5'' E", Phone.Field<TextBox>(form, "tbLongitude").Text);
+                Phone.Field<TextBox>(form, "tbNamePoint").Text = name;
+                Phone.Click(form, "mSave_Click");
+                Assert.True(form.IsDisposed);
+            }
+
+            XmlDocument points = new XmlDocument();
+            points.Load(file);
+            XmlNodeList wpts = points.GetElementsByTagName("wpt");
+            Assert.Equal(2, wpts.Count);
+            Assert.Equal("55.7515", wpts[0].Attributes["lat"].Value);
+            Assert.Equal("37.6015", wpts[0].Attributes["lon"].Value);
+            Assert.Equal("165", wpts[0]["ele"].InnerText);
+            Assert.Equal("Home", wpts[0]["name"].InnerText);
+            Assert.Equal("Work", wpts[1]["name"].InnerText);
+            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d$", wpts[1]["time"].InnerText);
+
+            DateTime written = File.GetLastWriteTimeUtc(file);
+            FentaDex.fGpsTracker_PositionSave exit = new FentaDex.fGpsTracker_PositionSave();
+            exit.Show();
+            Phone.Click(exit, "mExit_Click");
+            Assert.True(exit.IsDisposed);
+            Assert.Equal(written, File.GetLastWriteTimeUtc(file));
+        }
+    }
+
+    public class SettingsTests : IDisposable
+    {
+        private readonly TorneNo.fGPSSettings form;
+        private readonly string tracks = Phone.TempFolder();
+
+        public SettingsTests()
+        {
+            Registry.SetValue(Phone.ManilaKey, "Locale", "en-us");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_AutoRecordTrack", "0");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", "0");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_PathTrack", tracks + "/");
+            Registry.SetValue(Phone.ManilaKey, "BL_PROG_PARAM1000", "+70001112233");
+            Registry.SetValue(Phone.ManilaKey, "BL_PROG_TXT1000", "Anna");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_SendSMSTime", "60");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_SendSMSAuto", "1");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_MaxSpeed", "90");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", "700");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_NameSkin", "white");
+            form = new TorneNo.fGPSSettings();
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        private T Control<T>(string name)
+        {
+            return Phone.Field<T>(form, name);
+        }
+
+        private void Tab(int index)
+        {
+            Control<TabControl>("tcSettings").SelectedIndex = index;
+        }
+
+        [Fact]
+        public void S1_each_tab_shows_the_stored_values_and_apply_stores_the_tab_shown()
+        {
+            Assert.True(Control<RadioButton>("rbGPSLogHand").Checked);
+            Assert.False(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
+            Assert.Equal(tracks + "/", Control<TextBox>("tbPathTrack").Text);
+            Control<RadioButton>("rbGPSLogAuto").Checked = true;
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Control<CheckBox>("rbGPS_GoogleMaps"), new object[] { EventArgs.Empty });
+            Assert.False(Control<CheckBox>("rbGPS_YandexMaps").Checked);
+            Control<TextBox>("tbPathTrack").Text = "/elsewhere/";
+            Phone.Click(form, "menuItem1_Click");
+            Assert.Equal("1", Registry.GetValue(Phone.ManilaKey, "BL_GPS_AutoRecordTrack", ""));
+            Assert.Equal("1", Registry.GetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", ""));
+            Assert.Equal("/elsewhere/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
+
+            Tab(1);
+            Assert.Equal("+70001112233", Control<Label>("lbSMSNumber").Text);
+            Assert.Equal("60", Control<TextBox>("tbTimeOutSMS").Text);
+            Assert.True(Control<RadioButton>("rbSMSAuto").Checked);
+            Control<TextBox>("tbRecipients").Text = "Boris";
+            Control<TextBox>("tbTimeOutSMS").Text = "30";
+            Control<RadioButton>("rbSMSHand").Checked = true;
+            Phone.Click(form, "menuItem1_Click");
+            Assert.Equal("Boris", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSRecipient", ""));
+            Assert.Equal("30", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSTime", ""));
+            Assert.Equal("0", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSAuto", ""));
+
+            Tab(2);
+            Assert.Equal("90", Control<TextBox>("tbMaxSpeed").Text);
+            Assert.Equal("700", Control<TextBox>("tbDalnostSpeedCam").Text);
+            Control<TextBox>("tbMaxSpeed").Text = "110";
+            Control<TextBox>("tbDalnostSpeedCam").Text = "800";
+            Phone.Click(form, "menuItem1_Click");
+            Assert.Equal("110", Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeed", ""));
+            Assert.Equal(110, Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeedD", 0));
+            Assert.Equal("800", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
+            Assert.Equal("800", Control<TextBox>("tbDalnostSpeedCam").Text);
+
+            Tab(3);
+            Assert.True(Control<RadioButton>("rbSkinWhite").Checked);
+            Control<RadioButton>("rbSkinBlack").Checked = true;
+            Phone.Click(form, "menuItem1_Click");
+            Assert.Equal("black", Registry.GetValue(Phone.ManilaKey, "BL_GPS_NameSkin", ""));
+        }
+
+        [Fact]
+        public void S1_a_max_speed_that_is_not_a_number_stops_apply()
+        {
+            Tab(2);
+            Control<TextBox>("tbMaxSpeed").Text = "fast";
+            Assert.Throws<FormatException>(() => Phone.Click(form, "menuItem1_Click"));
+            Assert.Equal("700", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
+        }
+
+        [Fact]
+        public void S1_language_apply_relabels_the_form_from_the_chosen_file()
+        {
+            string index = File.ReadAllText("/windows/311650cc_manila");
+            // The forms never close their locale readers; collecting them frees the index file.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            try
+            {
+                File.WriteAllText("/windows/311650cc_manila", index.Replace("</body>", "<trans-unit id=\"xx-test\" source=\"test_manila\" /></body>"));
+                File.WriteAllText("/windows/test_manila", "<xliff><file><body><trans-unit id=\"fGPSSettings\"><source>Test settings</source></trans-unit></body></file></xliff>");
+                Tab(4);
+                ListBox locales = Control<ListBox>("lbFilesLocales");
+                Assert.Equal(new[] { "en-us", "xx-test" }, locales.Items.Cast<string>());
+                Assert.Equal("en-us", locales.SelectedItem);
+                locales.SelectedItem = "xx-test";
+                Assert.Equal(@"\windows\test_manila", Control<Label>("lbLocaleFile").Text);
+                Phone.Click(form, "menuItem1_Click");
+                Assert.Equal("xx-test", Registry.GetValue(Phone.ManilaKey, "Locale", ""));
+                Assert.Equal("Test settings", form.Text);
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                File.WriteAllText("/windows/311650cc_manila", index);
+                File.Delete("/windows/test_manila");
+                Registry.SetValue(Phone.ManilaKey, "Locale", "en-us");
+            }
+        }
+
+        [Fact]
+        public void S2_folder_picker_browses_and_save_fills_the_field()
+        {
+            Directory.CreateDirectory(Path.Combine(tracks, "trips", "summer"));
+            string[] shown = null, inTrips = null;
+            Action check = Phone.WhenShown<TorneNo.fPathTrack>(picker =>
+            {
+                ListView folders = Phone.Field<ListView>(picker, "LV_ProgramList");
+                shown = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                folders.Items[1].Selected = true;
+                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                inTrips = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                folders.Items[1].Selected = true;
+                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                folders.Items[0].Selected = true;
+                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                Phone.Click(picker, "SaveArchiveMenu_Click");
+            });
+            Phone.Click(form, "pbSearch_Click");
+            check();
+            Assert.Equal(new[] { "..", "trips" }, shown);
+            Assert.Equal(new[] { "..", "summer" }, inTrips);
+            Assert.Equal(tracks + "/trips/", Control<TextBox>("tbPathTrack").Text);
+            Assert.Equal(tracks + "/trips/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
+        }
+
+        [Fact]
+        public void S2_cancel_leaves_the_folder_as_it_was()
+        {
+            Action check = Phone.WhenShown<TorneNo.fPathTrack>(picker => Phone.Click(picker, "ExitSaveArchiveMenu_Click"));
+            Phone.Click(form, "pbSearch_Click");
+            check();
+            Assert.Equal(tracks + "/", Control<TextBox>("tbPathTrack").Text);
+            Assert.Equal(tracks + "/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
+        }
+
+        [Fact]
+        public void S3_select_without_the_contact_picker_reloads_the_sms_tab()
+        {
+            Tab(1);
+            Registry.SetValue(Phone.ManilaKey, "BL_PROG_PARAM1000", "+79990000000");
+            Registry.SetValue(Phone.ManilaKey, "BL_PROG_TXT1000", "Vera");
+            Phone.Click(form, "btnSelect_Click");
+            Assert.Equal("+79990000000", Control<Label>("lbSMSNumber").Text);
+            Assert.Equal("Vera", Control<Label>("lbSMSName").Text);
+        }
+    }
+
+    public class TrackListTests : IDisposable
+    {
+        private readonly string tracks = Phone.TempFolder();
+        private readonly QualeTra.fTracks form;
+
+        public TrackListTests()
+        {
+            File.WriteAllText(Path.Combine(tracks, "b_route.gpx"), Gpx(("55.7500", "37.6000", "2026-12-13T10:00:00", "150", "5.0", "45"), ("55.7510", "37.6010", "2026-12-13T10:00:30", "158.46", "10.0", "44.96"), ("55.7520", "37.6020", "2026-12-13T10:01:00", "160", "7.5", "45")));
+            File.WriteAllText(Path.Combine(tracks, "a_route.gpx"), Gpx(("55.75", "37.60", "2026-12-13T09:00:00", "1", "1", "0")));
+            File.WriteAllText(Path.Combine(tracks, "c_route.kml"), "<kml><trk><trkseg>" + Gpx(("55.75", "37.60", "2026-12-13T09:00:00", "1", "1", "0")).Split(new[] { "<trkseg>" }, 2, StringSplitOptions.None)[1]);
+            File.WriteAllText(Path.Combine(tracks, "notes.txt"), "not a track");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_PathTrack", tracks);
+            form = new QualeTra.fTracks();
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        private static string Gpx(params (string lat, string lon, string time, string ele, string speed, string course)[] points)
+        {
+            return "<gpx><trk><trkseg>" + string.Concat(points.Select(p => "<trkpt lat=\"" + p.lat + "\" lon=\"" + p.lon + "\"><ele>" + p.ele + "</ele><time>" + p.time + "</time><speed>" + p.speed + "</speed><course>" + p.course + "</course></trkpt>")) + "</trkseg></trk></gpx>";
+        }
+
+        private ListView List()
+        {
+            return Phone.Field<ListView>(form, "LV_ProgramList");
+        }
+
+        private void Select(string name)
+        {
+            List().Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+            Phone.Click(form, "LV_ProgramList_SelectedIndexChanged");
+        }
+
+        [Fact]
+        public void Q1_lists_the_tracks_sorted_with_their_icons()
+        {
+            Assert.Equal(new[] { "a_route", "b_route", "c_route" }, List().Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { 0, 0, 1 }, List().Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
+        }
+
+        [Fact]
+        public void Q2_track_info_shows_each_point_and_the_totals()
+        {
+            string[][] rows = null;
+            string[] totals = null;
+            Action check = Phone.WhenShown<QualeTra.MarshrutInfo>(info =>
+            {
+                rows = Phone.Field<ListView>(info, "lvMarshrut").Items.Cast<ListViewItem>().Select(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToArray();
+                totals = new[] { "lbRasstoyanie", "lbSpeedMax", "lbSpeedSr", "lbTime" }.Select(label => Phone.Field<Label>(info, label).Text).ToArray();
+                Phone.Click(info, "menuItem2_Click");
+            });
+            Select("b_route");
+            Phone.Click(form, "menuItem5_Click");
+            check();
+
+            Assert.Equal(3, rows.Length);
+            Assert.Equal(new[] { "2", "13.12.2026", "10:00:30", "55°45'04'' N", "37°36'04'' E", "45°", "36", "158.5", "128" }, rows[1]);
+            Assert.Equal("0", rows[0][8]);
+            Assert.Equal(new[] { "Length: 0.26 km", "Speed (max): 36 km/h", "Speed (average): 27 km/h", "Time: 00:01:00" }, totals);
+        }
+
+        [Fact]
+        public void Q3_delete_asks_then_removes_the_track()
+        {
+            Select("a_route");
+            Phone.Click(form, "menuItem4_Click");
+            Assert.False(File.Exists(Path.Combine(tracks, "a_route.gpx")));
+            Assert.Equal(new[] { "b_route", "c_route" }, List().Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+
+        [Fact]
+        public void Q4_open_in_maps_closes_the_list_when_no_maps_program_is_installed()
+        {
+            Select("b_route");
+            Phone.Click(form, "menuItem3_Click");
+            Assert.True(form.IsDisposed);
+
+            QualeTra.fTracks google = new QualeTra.fTracks();
+            google.Show();
+            Phone.Field<ListView>(google, "LV_ProgramList").Items[2].Selected = true;
+            Phone.Click(google, "LV_ProgramList_SelectedIndexChanged");
+            Phone.Click(google, "mOpenGoogle_Click");
+            Assert.True(google.IsDisposed);
+        }
+    }
+
+    public class SpeedCamImportTests : IDisposable
+    {
+        private readonly string folder = Phone.TempFolder();
+        private readonly WeltaRel.MainSCC form;
+        private int pickerIcons;
+
+        public SpeedCamImportTests()
+        {
+            File.WriteAllText(Path.Combine(folder, "cams.txt"), "id,lon,lat,kind,limit,dir_type,dir\n1,37.61,55.76,1,60,1,90\n2,37.62,55.77,2,0,0,0\n3,37.63,55.78,1,40,0,180\n");
+            TrackerRun.PlaceCameras();
+            Action check = Phone.WhenShown<WeltaRel.fPathFileSpeedCam>(picker =>
+            {
+                ListView files = Phone.Field<ListView>(picker, "LV_ProgramList");
+                pickerIcons = Phone.Field<ImageList>(picker, "imageList1").Images.Count;
+                foreach (string name in folder.Trim('/').Split('/').Concat(new[] { "cams.txt" }))
+                {
+                    files.SelectedItems.Clear();
+                    files.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+                    Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                }
+            });
+            form = new WeltaRel.MainSCC();
+            form.Show();
+            Phone.Click(form, "pbSearch_Click");
+            check();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
+        private void Attach(int baseField, int fileField)
+        {
+            ListView fields = Phone.Field<ListView>(form, "LV_FieldName");
+            fields.SelectedItems.Clear();
+            fields.Items[baseField].Selected = true;
+            Phone.Click(form, "LV_FieldName_SelectedIndexChanged");
+            if (fileField < 0)
+            {
+                Phone.Click(form, "pbDetachField_Click");
+                return;
+            }
+            Phone.Field<ComboBox>(form, "cbFieldName").SelectedIndex = fileField;
+            Phone.Click(form, "cbFieldName_SelectedValueChanged");
+            Phone.Click(form, "pbAttacheField_Click");
+        }
+
+        private static string[] Cameras()
+        {
+            using (SqliteConnection db = new SqliteConnection("Data Source=/SC.sqlite;Version=3"))
+            {
+                db.Open();
+                SqliteCommand command = db.CreateCommand();
+                command.CommandText = "select x, y, type, speed, dirtype, direction from speedcam order by rowid";
+                using (SqliteDataReader reader = command.ExecuteReader())
+                {
+                    return Enumerable.Range(0, 100).TakeWhile(i => reader.Read()).Select(i => string.Join(" ", Enumerable.Range(0, 6).Select(c => reader.GetValue(c)))).ToArray();
+                }
+            }
+        }
+
+        [Fact]
+        public void W1_the_chosen_file_header_fills_the_field_list()
+        {
+            Assert.Equal(2, pickerIcons);
+            Assert.EndsWith("/cams.txt", Phone.Field<TextBox>(form, "tbPathTrack").Text);
+            Assert.Equal(new[] { "id", "lon", "lat", "kind", "limit", "dir_type", "dir" }, Phone.Field<ComboBox>(form, "cbFieldName").Items.Cast<string>());
+        }
+
+        [Fact]
+        public void W2_update_replaces_the_cameras_with_the_rows_that_have_a_speed()
+        {
+            int[] columns = { 1, 2, 3, 4, 5, 6 };
+            for (int i = 0; i < 6; i++)
+            {
+                Attach(i, columns[i]);
+            }
+            Assert.Equal("limit", Phone.Field<ListView>(form, "LV_FieldName").Items[3].SubItems[1].Text);
+            Phone.Click(form, "pbUpdateBase_Click");
+            Assert.Equal(new[] { "37.61 55.76 1 60 1 90", "37.63 55.78 1 40 0 180" }, Cameras());
+        }
+
+        [Fact]
+        public void W2_with_a_field_detached_update_imports_nothing()
+        {
+            for (int i = 0; i < 6; i++)
+            {
+                Attach(i, i + 1);
+            }
+            Attach(5, -1);
+            Assert.Equal(1, Phone.Field<ListView>(form, "LV_FieldName").Items[5].SubItems.Count);
+            Phone.Click(form, "pbUpdateBase_Click");
+            Assert.Equal(3, Cameras().Length);
+        }
+    }
+
+    public class RuleTests
+    {
+        private static readonly Type Tracker = Type.GetType("CyneRel.Program, CyneRel");
+
+        private static double Tracker_(string name, params object[] arguments)
+        {
+            return (double)Phone.CallStatic(Tracker, name, arguments);
+        }
+
+        [Fact]
+        public void Distance_on_the_sphere_and_its_range_check()
+        {
+            Assert.Equal(111319.5, Tracker_("DistPointM_Ball_WGS84", 55.0, 37.0, 56.0, 37.0), 1);
+            Assert.Equal(-1.0, Tracker_("DistPointM_Ball_WGS84", 91.0, 37.0, 56.0, 37.0));
+            Assert.Equal(111319.5, QualeTra.MarshrutInfo.DistPointM_Ball_WGS84(55.0, 37.0, 56.0, 37.0), 1);
+        }
+
+        [Fact]
+        public void Azimuth_is_kept_within_a_full_turn()
+        {
+            Assert.Equal(90.0, Tracker_("AzPoint_Ball", 0.0, 10.0, 0.0, 11.0), 6);
+            Assert.Equal(270.0, Tracker_("AzPoint_Ball", 0.0, 11.0, 0.0, 10.0), 6);
+            Assert.Equal(-1.0, Tracker_("AzPoint_Ball", 0.0, 181.0, 0.0, 10.0));
+        }
+
+        [Fact]
+        public void Destination_point_lies_at_the_given_distance_and_bearing()
+        {
+            double lat = Tracker_("LatPointM_Ball_WGS84", 135.0, 500.0, 55.75);
+            double lon = Tracker_("LongPointM_Ball_WGS84", 135.0, 500.0, 37.6, 55.75);
+            Assert.Equal(500.0, Tracker_("DistPointM_Ball_WGS84", 55.75, 37.6, lat, lon), 3);
+            Assert.Equal(135.0, Tracker_("AzPoint_Ball", 55.75, 37.6, lat, lon), 1);
+            Assert.Equal(-179.0, Tracker_("LongPointM_Ball_WGS84", 90.0, 222638.98, 179.0, 0.0), 3);
+        }
+
+        [Fact]
+        public void Degrees_minutes_seconds_text()
+        {
+            Assert.Equal("55°45'05'' N", QualeTra.MarshrutInfo.GeoToStr(55.7515, 0));
+            Assert.Equal("07°30'00'' E", QualeTra.MarshrutInfo.GeoToStr(7.5, 1));
+        }
+    }
+}
