@@ -38,7 +38,7 @@ namespace Tests
                 { "BL_GPS_SynchroTime", "1" }, { "BL_GPS_SendSMSAuto", "1" }, { "BL_GPS_SendSMSTime", "5" },
                 { "BL_PROG_PARAM1000", smsNumber }, { "BL_GPS_SendSMSRecipient", "Anna" },
             });
-            string[] asked = { "BL_GPS_LatStart", "BL_GPS_LatEnd", "BL_GPS_LonEnd", "BL_GPS_LatEndD", "BL_GPS_LonEndD", "BL_GPS_LatPrev",
+            string[] asked = { "BL_GPS_LatStart", "BL_GPS_LatEnd", "BL_GPS_LonEnd", "BL_GPS_LatEndD", "BL_GPS_LonEndD",
                 "BL_GPS_Speed", "BL_GPS_StatMaxSpeed", "BL_GPS_StatAverSpeed", "BL_GPS_Course", "BL_GPS_Azimut", "BL_GPS_Distancia",
                 "BL_GPS_StatDistance", "BL_GPS_StatTimeMarshrut", "BL_GPS_Altimetr1", "BL_GPS_Altimetr2", "BL_GPS_Altimetr3",
                 "BL_GPS_Satellites", "BL_GPS_PDOP", "BL_GPS_HDOP", "BL_GPS_SynchroTime", "BL_GPS_SpeedCams",
