@@ -329,7 +329,8 @@ namespace Tests
             {
                 ListView files = Phone.Field<ListView>(picker, "LV_ProgramList");
                 pickerIcons = Phone.Field<ImageList>(picker, "imageList1").Images.Count;
-                foreach (string name in folder.Trim('/').Split('/').Concat(new[] { "cams.txt" }))
+                string[] down = folder.Trim('/').Split('/');
+                foreach (string name in new[] { down[0], ".." }.Concat(down).Concat(new[] { "cams.txt" }))
                 {
                     files.SelectedItems.Clear();
                     files.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;

@@ -259,8 +259,8 @@ namespace WeltaRel
 			if (item.Text == "..")
 			{
 				// Path always ends with a separator here; trimming that last char before
-				// LastIndexOf finds the parent's separator. Example: "\a\b\" becomes "\a\".
-				path = path.Substring(0, path.Substring(0, path.Length - 1).LastIndexOf(Path.DirectorySeparatorChar) + 1);
+				// LastIndexOfAny finds the parent's separator. Example: "\a\b\" becomes "\a\".
+				path = path.Substring(0, path.Substring(0, path.Length - 1).LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar }) + 1);
 				ReadProgramList();
 			}
 			else if (isfolder)
