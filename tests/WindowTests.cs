@@ -181,26 +181,27 @@ namespace Tests
         public void S2_folder_picker_browses_and_save_fills_the_field()
         {
             Directory.CreateDirectory(Path.Combine(tracks, "trips", "summer"));
+            string typed = tracks.Replace('/', '\\') + "\\";
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_PathTrack", typed);
             string[] shown = null, inTrips = null;
             Action check = Phone.WhenShown<TorneNo.fPathTrack>(picker =>
             {
                 ListView folders = Phone.Field<ListView>(picker, "LV_ProgramList");
                 shown = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-                folders.Items[1].Selected = true;
-                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                foreach (int row in new[] { 1, 0, 1 })
+                {
+                    folders.Items[row].Selected = true;
+                    Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                }
                 inTrips = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-                folders.Items[1].Selected = true;
-                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
-                folders.Items[0].Selected = true;
-                Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
                 Phone.Click(picker, "SaveArchiveMenu_Click");
             });
             Phone.Click(form, "pbSearch_Click");
             check();
             Assert.Equal(new[] { "..", "trips" }, shown);
             Assert.Equal(new[] { "..", "summer" }, inTrips);
-            Assert.Equal(tracks + "/trips/", Control<TextBox>("tbPathTrack").Text);
-            Assert.Equal(tracks + "/trips/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
+            Assert.Equal(typed + "trips/", Control<TextBox>("tbPathTrack").Text);
+            Assert.Equal(typed + "trips/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
         }
 
         [Fact]

@@ -317,7 +317,7 @@ namespace TorneNo
 				// Going up drops the last folder: the trailing separator is cut off first, then
 				// everything after the previous one. Example: "\SD\a\b\" becomes "\SD\a\". Paths
 				// must therefore end in a separator, which entries added by the list always do.
-				path = path.Substring(0, ((path.Substring(0,path.Length-1)).LastIndexOf(Path.DirectorySeparatorChar))+1);
+				path = path.Substring(0, ((path.Substring(0,path.Length-1)).LastIndexOfAny(new char[] {'\\', Path.DirectorySeparatorChar}))+1);
 				ReadProgramList();
 			}
 			else
