@@ -64,7 +64,7 @@ namespace Tests
         {
             Registry.SetValue(Phone.ManilaKey, "Locale", "en-us");
             Registry.SetValue(Phone.ManilaKey, "BL_GPS_AutoRecordTrack", "0");
-            Registry.SetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", "0");
+            Registry.SetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", "1");
             Registry.SetValue(Phone.ManilaKey, "BL_GPS_PathTrack", tracks + "/");
             Registry.SetValue(Phone.ManilaKey, "BL_PROG_PARAM1000", "+70001112233");
             Registry.SetValue(Phone.ManilaKey, "BL_PROG_TXT1000", "Anna");
@@ -96,15 +96,16 @@ namespace Tests
         public void S1_each_tab_shows_the_stored_values_and_apply_stores_the_tab_shown()
         {
             Assert.True(Control<RadioButton>("rbGPSLogHand").Checked);
-            Assert.False(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
+            Assert.True(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
+            Assert.False(Control<CheckBox>("rbGPS_YandexMaps").Checked);
             Assert.Equal(tracks + "/", Control<TextBox>("tbPathTrack").Text);
             Control<RadioButton>("rbGPSLogAuto").Checked = true;
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Control<CheckBox>("rbGPS_GoogleMaps"), new object[] { EventArgs.Empty });
-            Assert.False(Control<CheckBox>("rbGPS_YandexMaps").Checked);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Control<CheckBox>("rbGPS_YandexMaps"), new object[] { EventArgs.Empty });
+            Assert.False(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
             Control<TextBox>("tbPathTrack").Text = "/elsewhere/";
             Phone.Click(form, "menuItem1_Click");
             Assert.Equal("1", Registry.GetValue(Phone.ManilaKey, "BL_GPS_AutoRecordTrack", ""));
-            Assert.Equal("1", Registry.GetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", ""));
+            Assert.Equal("0", Registry.GetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", ""));
             Assert.Equal("/elsewhere/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
 
             Tab(1);

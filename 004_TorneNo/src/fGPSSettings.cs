@@ -285,7 +285,7 @@ namespace TorneNo
 			this.rbGPS_GoogleMaps.Size = new System.Drawing.Size(240, 17);
 			this.rbGPS_GoogleMaps.TabIndex = 19;
 			this.rbGPS_GoogleMaps.Text = "Google Maps && Google Earth";
-			this.rbGPS_GoogleMaps.CheckStateChanged += new System.EventHandler(this.rbGPS_GoogleMaps_CheckStateChanged);
+			this.rbGPS_GoogleMaps.CheckedChanged += new System.EventHandler(this.rbGPS_GoogleMaps_CheckStateChanged);
 			// 
 			// rbGPS_YandexMaps
 			// 
@@ -298,7 +298,7 @@ namespace TorneNo
 			this.rbGPS_YandexMaps.Size = new System.Drawing.Size(240, 17);
 			this.rbGPS_YandexMaps.TabIndex = 18;
 			this.rbGPS_YandexMaps.Text = "Yandex Maps";
-			this.rbGPS_YandexMaps.CheckStateChanged += new System.EventHandler(this.rbGPS_YandexMaps_CheckStateChanged);
+			this.rbGPS_YandexMaps.CheckedChanged += new System.EventHandler(this.rbGPS_YandexMaps_CheckStateChanged);
 			// 
 			// lbFormatTrack
 			// 
