@@ -37,14 +37,16 @@ namespace Tests
 
             XmlDocument points = new XmlDocument();
             points.Load(file);
-            XmlNodeList wpts = points.GetElementsByTagName("wpt");
+            // The waypoints are GPX elements, in the namespace the file's root declares.
+            const string gpx = "http://www.topografix.com/GPX/1/1";
+            XmlNodeList wpts = points.GetElementsByTagName("wpt", gpx);
             Assert.Equal(2, wpts.Count);
             Assert.Equal("55.7515", wpts[0].Attributes["lat"].Value);
             Assert.Equal("37.6015", wpts[0].Attributes["lon"].Value);
-            Assert.Equal("165", wpts[0]["ele"].InnerText);
-            Assert.Equal("Home", wpts[0]["name"].InnerText);
-            Assert.Equal("Work", wpts[1]["name"].InnerText);
-            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d$", wpts[1]["time"].InnerText);
+            Assert.Equal("165", wpts[0]["ele", gpx].InnerText);
+            Assert.Equal("Home", wpts[0]["name", gpx].InnerText);
+            Assert.Equal("Work", wpts[1]["name", gpx].InnerText);
+            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d$", wpts[1]["time", gpx].InnerText);
 
             DateTime written = File.GetLastWriteTimeUtc(file);
             FentaDex.fGpsTracker_PositionSave exit = new FentaDex.fGpsTracker_PositionSave();

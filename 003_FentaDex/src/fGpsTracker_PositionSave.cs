@@ -365,7 +365,9 @@ namespace FentaDex
                 // append even if the document had several roots of that name.
                 foreach (XmlNode xNode in xDoc.GetElementsByTagName("gpx"))
                 {
-                    XmlNode newWptNode = xDoc.CreateElement("wpt");
+                    // The waypoint and its children take the namespace of the gpx root, so GPX
+                    // readers see them as GPX elements.
+                    XmlNode newWptNode = xDoc.CreateElement("wpt", xNode.NamespaceURI);
                     XmlAttribute newLat = xDoc.CreateAttribute("lat");
                     // Latitude, longitude and elevation are copied as stored strings from the
                     // registry, defaulting to "0" when a value is absent, so their format is
@@ -375,15 +377,15 @@ namespace FentaDex
                     newLon.Value = IssuerLongitude;
                     newWptNode.Attributes.Append(newLat);
                     newWptNode.Attributes.Append(newLon);
-                    XmlNode eleCurr = xDoc.CreateElement("ele");
+                    XmlNode eleCurr = xDoc.CreateElement("ele", xNode.NamespaceURI);
                     eleCurr.InnerText = IssuerElevation;
                     newWptNode.AppendChild(eleCurr);
-                    XmlNode nameCurr = xDoc.CreateElement("name");
+                    XmlNode nameCurr = xDoc.CreateElement("name", xNode.NamespaceURI);
                     // The name is taken as typed; if the user never edits the box, the localized
                     // prompt text becomes the waypoint name.
                     nameCurr.InnerText = tbNamePoint.Text;
                     newWptNode.AppendChild(nameCurr);
-                    XmlNode timeCurr = xDoc.CreateElement("time");
+                    XmlNode timeCurr = xDoc.CreateElement("time", xNode.NamespaceURI);
                     // Builds a local time with no zone suffix, for example 2.3.2011 7:05:09 gives
                     // 2011-03-02T07:05:09, because every field except the year was padded to two
                     // digits above.
