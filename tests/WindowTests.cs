@@ -153,9 +153,6 @@ namespace Tests
         public void S1_language_apply_relabels_the_form_from_the_chosen_file()
         {
             string index = File.ReadAllText("/windows/311650cc_manila");
-            // The forms never close their locale readers; collecting them frees the index file.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             try
             {
                 File.WriteAllText("/windows/311650cc_manila", index.Replace("</body>", "<trans-unit id=\"xx-test\" source=\"test_manila\" /></body>"));
@@ -172,8 +169,6 @@ namespace Tests
             }
             finally
             {
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
                 File.WriteAllText("/windows/311650cc_manila", index);
                 File.Delete("/windows/test_manila");
                 Registry.SetValue(Phone.ManilaKey, "Locale", "en-us");

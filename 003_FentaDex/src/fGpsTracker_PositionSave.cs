@@ -131,6 +131,7 @@ namespace FentaDex
                                 }
                             }
                         }
+                        reader.Close();
                     }
                     else
                     {
@@ -224,6 +225,7 @@ namespace FentaDex
                         }
                     }
                 }
+                reader.Close();
             }
             catch
             {

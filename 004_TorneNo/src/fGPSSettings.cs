@@ -892,6 +892,7 @@ namespace TorneNo
                                 }
                             }
                         }
+                        xmlReader.Close();
                     }
                     else
                     {
@@ -1084,6 +1085,7 @@ namespace TorneNo
                     source = 0;
                 }
             }
+            xmlReaderF.Close();
         }
 
 		private void GetRegDate()
@@ -1237,6 +1239,7 @@ namespace TorneNo
                         }
                     }
                 }
+                xmlReader.Close();
             }
             // конец хака
 
@@ -1279,6 +1282,7 @@ namespace TorneNo
                         }
                     }
                 }
+                xmlReader.Close();
             }
 
             if (locale.Length > 0)

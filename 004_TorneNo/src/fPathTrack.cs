@@ -125,6 +125,7 @@ namespace TorneNo
 								}
 							}
 						}
+						reader.Close();
 					} 
 					else {localepath = "\\windows\\6a9ac8a3_manila";Registry.SetValue(keyLocalDC, "Locale", "en-us");}
 				} 
@@ -164,6 +165,7 @@ namespace TorneNo
 					}
 				}	
 			}
+			reader2.Close();
 		}
 
 		#region Windows Form Designer generated code

@@ -187,6 +187,7 @@ namespace QualeTra
                         }
 
                     }
+                    reader.Close();
                 }
                 else
                 {
@@ -323,6 +324,7 @@ namespace QualeTra
                 
 
             }
+            Locreader.Close();
         }
 
         //---------------------------------
@@ -540,6 +542,7 @@ namespace QualeTra
                                   }
                              }
                          }
+                         reader.Close();
                          lvMarshrut.EndUpdate();
                          Cursor.Current = Cursors.Default;
               

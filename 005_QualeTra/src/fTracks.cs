@@ -97,6 +97,7 @@ namespace QualeTra
 							}
 						}
 					}
+					reader1.Close();
 				}
 				else
 				{
@@ -175,6 +176,7 @@ namespace QualeTra
 					len=0;
 				}
 			}
+			reader.Close();
 		}
 
 

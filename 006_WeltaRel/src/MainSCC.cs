@@ -380,6 +380,7 @@ namespace WeltaRel
                             }
                         }
                     }
+                    XMLreader.Close();
                 }
                 else
                 {
@@ -448,6 +449,7 @@ namespace WeltaRel
                     }
                 } 
             }
+            reader.Close();
         }
 
         /// <summary>

@@ -137,6 +137,7 @@ namespace WeltaRel
 								}
 							}
 						}
+						reader.Close();
 					} else {
 						localepath="\\windows\\6a9ac8a3_manila";
 						// A missing locale is written back as "en-us" so the next run finds a
@@ -186,6 +187,7 @@ namespace WeltaRel
 					read=0;
 				}
 			}	
+			reader.Close();
 		}
 
 

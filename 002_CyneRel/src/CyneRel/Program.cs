@@ -589,6 +589,7 @@ namespace CyneRel
                         }
                     }
                 }
+                reader.Close();
             }
             else
             {
@@ -671,6 +672,7 @@ namespace CyneRel
                     }
                 }
             }
+            reader.Close();
         }
 
         /// <summary>
