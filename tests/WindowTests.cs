@@ -290,6 +290,17 @@ namespace Tests
         }
 
         [Fact]
+        public void Q2_Q4_menu_actions_before_any_selection_do_nothing()
+        {
+            foreach (string handler in new[] { "menuItem5_Click", "menuItem3_Click", "mOpenGoogle_Click" })
+            {
+                Phone.Click(form, handler);
+            }
+            Assert.False(form.IsDisposed);
+            Assert.Empty(Application.OpenForms.OfType<QualeTra.MarshrutInfo>());
+        }
+
+        [Fact]
         public void Q3_delete_asks_then_removes_the_track()
         {
             Select("a_route");

@@ -265,9 +265,9 @@ namespace QualeTra
 
 			string exep=exebs;
 
-			// SPath is empty until an item is selected, so Substring throws here if the menu is
-			// used first.
-			string tq =SPath.Substring(SPath.Length-4,4);
+			// SPath is empty until an item is selected; its extension is then empty too, and nothing
+			// is opened.
+			string tq =Path.GetExtension(SPath).ToLower();
 			if (tq.Equals(".gpx"))
 			{
 				if(System.IO.File.Exists(exep)==true)
@@ -343,7 +343,7 @@ namespace QualeTra
 			}
 
 			// SelectedIndices is empty when the selection is cleared, so indexing it throws; the
-			// empty catch keeps the previous SPath and FileName in that case.
+			// catch then clears SPath and FileName, so no action works on the track left behind.
 			try
 			{
 				ListViewItem item;
@@ -352,17 +352,15 @@ namespace QualeTra
 				FileName = item.Text;
 
 			}
-			catch{}
+			catch{SPath = ""; FileName = "";}
 		}
 
 		private void menuItem5_Click(object sender, System.EventArgs e)
 		{
-			if (LV_ProgramList.Items.Count>0)
+			if (LV_ProgramList.SelectedIndices.Count>0)
 			{
 				MarshrutInfo fOpen1=new MarshrutInfo();
 				fOpen1.path=SPath;
-				// Reads the current selection directly, so this throws if items exist but none is
-				// selected.
 				fOpen1.MarshrutName=LV_ProgramList.Items[LV_ProgramList.SelectedIndices[0]].Text;
 				if(fOpen1.ShowDialog()==DialogResult.Cancel)
 				{
@@ -374,7 +372,7 @@ namespace QualeTra
 		private void mOpenGoogle_Click(object sender, System.EventArgs e)
 		{
 			string exep=googleexebs;
-			string t =SPath.Substring(SPath.Length-4,4);
+			string t =Path.GetExtension(SPath).ToLower();
 			if (t.Equals(".kml"))
 			{
 				if(System.IO.File.Exists(exep)==true)
