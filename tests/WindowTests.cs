@@ -323,6 +323,30 @@ namespace Tests
             Phone.Click(google, "mOpenGoogle_Click");
             Assert.True(google.IsDisposed);
         }
+
+        [Fact]
+        public void Q4_maps_programs_on_the_storage_card_are_found_on_every_selection()
+        {
+            string card = Phone.TempFolder();
+            foreach (string program in new[] { "yandexmaps/yandexmaps.exe", "GoogleMaps/GoogleMaps.exe" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(card, "Program Files", program)));
+                File.WriteAllText(Path.Combine(card, "Program Files", program), "");
+            }
+            const string cardKey = @"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory";
+            Registry.SetValue(cardKey, "Folder", card.TrimStart('/'));
+            try
+            {
+                Select("a_route");
+                Select("b_route");
+                Assert.Equal("\\" + card.TrimStart('/') + @"\Program Files\yandexmaps\yandexmaps.exe", form.exebs);
+                Assert.Equal("\\" + card.TrimStart('/') + @"\Program Files\GoogleMaps\GoogleMaps.exe", form.googleexebs);
+            }
+            finally
+            {
+                Registry.SetValue(cardKey, "Folder", "");
+            }
+        }
     }
 
     public class SpeedCamImportTests : IDisposable

@@ -301,14 +301,14 @@ namespace QualeTra
 			// over one in main memory.
 			string locale_cardpath=Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory", "Folder","").ToString();
 
-			string tkk="\\"+locale_cardpath+exebs;
+			string tkk="\\"+locale_cardpath+@"\Program Files\yandexmaps\yandexmaps.exe";
 
-			string tkk1="\\"+locale_cardpath+googleexebs;
+			string tkk1="\\"+locale_cardpath+@"\Program Files\GoogleMaps\GoogleMaps.exe";
 
 			if (System.IO.File.Exists(tkk)==true)
 			{
-				// exebs is rebuilt from the fixed path rather than reused, because it was prefixed
-				// into tkk above and would otherwise grow on each selection.
+				// Both probes start from the fixed install paths, so a card prefix set by an earlier
+				// selection is never added twice.
 				exebs="\\"+locale_cardpath+@"\Program Files\yandexmaps\yandexmaps.exe";
 
 			}
