@@ -487,6 +487,7 @@ namespace Tests
         {
             Assert.Equal("55°45'05'' N", QualeTra.MarshrutInfo.GeoToStr(55.7515, 0));
             Assert.Equal("07°30'00'' E", QualeTra.MarshrutInfo.GeoToStr(7.5, 1));
+            Assert.Equal("33°30'00'' S", QualeTra.MarshrutInfo.GeoToStr(-33.5, 0));
         }
     }
 }

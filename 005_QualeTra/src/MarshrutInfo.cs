@@ -623,6 +623,9 @@ namespace QualeTra
                   txt = "W";
               }
           }
+          // The hemisphere letter carries the sign, so degrees, minutes and seconds are built
+          // from the absolute value.
+          Geo = Math.Abs(Geo);
           rstr = Geo.ToString();
           pos = rstr.IndexOf(sDS);
           sG = (pos < 0) ? rstr : rstr.Substring(0, pos);
