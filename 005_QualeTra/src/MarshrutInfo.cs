@@ -154,8 +154,8 @@ namespace QualeTra
             string source = "";
             int lc = 0;
             // This reads the Locale value under the Manila key. If the key is missing,
-            // Registry.GetValue returns null and ToString throws.
-            locale = Registry.GetValue(keyLocalDC, "Locale", "").ToString();
+            // Registry.GetValue returns null, which reads as an empty locale.
+            locale = Convert.ToString(Registry.GetValue(keyLocalDC, "Locale", ""));
             localepath = "";
             //----Определение пути к локализации---
             string locpath = @"\windows\311650cc_manila";

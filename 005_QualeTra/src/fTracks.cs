@@ -74,7 +74,7 @@ namespace QualeTra
 			
 			int len=0;
 
-			locale = Microsoft.Win32.Registry.GetValue(keyLocalDC, "Locale", "").ToString();
+			locale = Convert.ToString(Microsoft.Win32.Registry.GetValue(keyLocalDC, "Locale", ""));
 			localepath = "";	
 			string path1 = @"\windows\311650cc_manila";
 			if (File.Exists(path1) == true)

@@ -355,7 +355,7 @@ namespace WeltaRel
             string TransId = "";
             int TransUnit = 0;
 
-            locale = Registry.GetValue(keyLocalDC, "Locale", "").ToString();
+            locale = Convert.ToString(Registry.GetValue(keyLocalDC, "Locale", ""));
             localepath = "";
 
             if (File.Exists(@"\windows\311650cc_manila"))
