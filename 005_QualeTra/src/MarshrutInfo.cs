@@ -106,10 +106,9 @@ namespace QualeTra
             numberPoint = 1;
             ReadMarshrut();
             // numberPoint ends one past the count of points read, so numberPoint-1 is the number
-            // of points. With no track points this divides zero by zero, and Math.Round of NaN
-            // shows "NaN". Vsum adds every speed value read, so a point with no speed element
-            // still counts in the divisor.
-            Vsred = Math.Round((Vsum/(numberPoint-1)),1);
+            // of points; a track with no points shows an average of 0. Vsum adds every speed value
+            // read, so a point with no speed element still counts in the divisor.
+            Vsred = (numberPoint > 1) ? Math.Round((Vsum/(numberPoint-1)),1) : 0;
             lbSpeedMax.Text  = strSpeedMax  + Vmax.ToString() + chKmCh;
             lbSpeedSr.Text   = strSpeedSr   + Vsred.ToString() + chKmCh;
             lbRasstoyanie.Text = strRasstoyanie + Math.Round(Ssum / 1000,2).ToString() + chKm;

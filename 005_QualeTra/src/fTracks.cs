@@ -215,11 +215,10 @@ namespace QualeTra
 				fsort.Sort();
 				foreach(string fname in fsort)
 				{ 
-					// The last four characters are compared case-sensitively, so ".GPX" or ".KML"
-					// files are skipped. A full path shorter than 12 characters would make the
-					// second Substring throw.
-					string s=fname.Substring(fname.Length-4,4);
-					string s1=fname.Substring(fname.Length-12);
+					// The last four characters are compared in lower case, so ".GPX" and ".KML"
+					// files are listed too.
+					string s=fname.Substring(fname.Length-4,4).ToLower();
+					string s1=System.IO.Path.GetFileName(fname);
 					if (((s.Equals(".gpx"))||(s.Equals(".kml")))&&(!s1.Equals("mypoints.kml")))
 					{
 						string name = System.IO.Path.GetFileName(fname);
