@@ -549,7 +549,8 @@ namespace WeltaRel
 
         private void cbFieldName_SelectedValueChanged(object sender, EventArgs e)
         {
-            fieldfile = cbFieldName.SelectedItem.ToString();
+            // With the list cleared nothing is selected, and no file field is kept.
+            fieldfile = Convert.ToString(cbFieldName.SelectedItem);
             fieldfileind = cbFieldName.SelectedIndex;
         }
 
