@@ -445,6 +445,40 @@ namespace Tests
             Phone.Click(form, "pbUpdateBase_Click");
             Assert.Equal(3, Cameras().Length);
         }
+
+        [Fact]
+        public void W2_a_row_that_cannot_be_imported_keeps_the_cameras_stored()
+        {
+            File.AppendAllText(Path.Combine(folder, "cams.txt"), "4,37.64,55.79,1,fast,0,0\n");
+            for (int i = 0; i < 6; i++)
+            {
+                Attach(i, i + 1);
+            }
+            Assert.Throws<FormatException>(() => Phone.Click(form, "pbUpdateBase_Click"));
+            Assert.Equal(new[] { "37.6012 55.7512 1 60 1 90", "37.6015 55.7508 2 40 0 0", "38.5 56.5 1 90 1 0" }, Cameras());
+        }
+
+        [Fact]
+        public void W2_without_a_database_at_load_update_imports_nothing()
+        {
+            // As at a fresh start, no connection is open before the form loads.
+            typeof(WeltaRel.MainSCC).GetField("sqlite_conn", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            File.Move("/SC.sqlite", "/SC.sqlite.away");
+            try
+            {
+                Phone.Click(form, "MainSCC_Load");
+                for (int i = 0; i < 6; i++)
+                {
+                    Attach(i, i + 1);
+                }
+                Phone.Click(form, "pbUpdateBase_Click");
+                Assert.False(File.Exists("/SC.sqlite"));
+            }
+            finally
+            {
+                File.Move("/SC.sqlite.away", "/SC.sqlite");
+            }
+        }
     }
 
     public class RuleTests

@@ -318,7 +318,7 @@ namespace WeltaRel
 
         /// <summary>
         /// Static and shared by every handler; stays null when the database file is absent at load,
-        /// so the import handler needs it opened first.
+        /// and the import handler then imports nothing.
         /// </summary>
         private static SQLiteConnection sqlite_conn = null;
         private static SQLiteCommand sqlite_cmd = null;
@@ -615,74 +615,93 @@ namespace WeltaRel
             }
             i = 0;
             // Загрузка в базу
-            if (i_spr == LV_FieldName.Items.Count)
+            if (i_spr == LV_FieldName.Items.Count && sqlite_conn != null)
             {
                 // Очистка таблицы
                 sqlite_cmd = sqlite_conn.CreateCommand();
-                sqlite_cmd.CommandText = "delete from speedcam";
-                sqlite_datareader = sqlite_cmd.ExecuteReader();
-                // Определение количества строк файла
-                pbCount.Maximum = 0;
-                if (tbPathTrack.Text.Length > 0)
+                // The table is emptied and refilled inside one transaction: a row that cannot be
+                // imported rolls it back, so the cameras already stored are kept.
+                sqlite_cmd.CommandText = "begin";
+                sqlite_cmd.ExecuteNonQuery();
+                try
                 {
-                    using (StreamReader sr = new StreamReader(tbPathTrack.Text))
+                    sqlite_cmd.CommandText = "delete from speedcam";
+                    sqlite_datareader = sqlite_cmd.ExecuteReader();
+                    sqlite_datareader.Close();
+                    // Определение количества строк файла
+                    pbCount.Maximum = 0;
+                    if (tbPathTrack.Text.Length > 0)
                     {
-                        while ((line = sr.ReadLine()) != null)
+                        using (StreamReader sr = new StreamReader(tbPathTrack.Text))
                         {
-                            pbCount.Maximum = pbCount.Maximum + 1;
-                        }
-                    }
-                    // Line count minus the header gives the number of data rows, the highest value
-                    // i can reach. Example: 101 lines give a maximum of 100.
-                    pbCount.Maximum = pbCount.Maximum - 1;
-                }
-                // Загрузка данных в таблицу
-                string[] replaceType;
-                string iX, iY, iSPEED, iTYPE, iDIRTYPE, iDIRECTION;
-                string iREQ;
-                if (tbPathTrack.Text.Length > 0)
-                {
-                    using (StreamReader sr = new StreamReader(tbPathTrack.Text))
-                    {
-                        while ((line = sr.ReadLine()) != null)
-                        {
-                            // i counts lines read, so i == 0 skips the header row.
-                            if (i > 0)
+                            while ((line = sr.ReadLine()) != null)
                             {
-                                replaceType = line.Split(',');
-                                // Item order is fixed as X, Y, Type, Speed, Dirtype, Direction;
-                                // these positions must match the designer item order and the
-                                // insert column order.
-                                iX = replaceType[Convert.ToInt32(LV_FieldName.Items[0].SubItems[2].Text)];
-                                iY = replaceType[Convert.ToInt32(LV_FieldName.Items[1].SubItems[2].Text)];
-                                iTYPE = replaceType[Convert.ToInt32(LV_FieldName.Items[2].SubItems[2].Text)];
-                                iSPEED = replaceType[Convert.ToInt32(LV_FieldName.Items[3].SubItems[2].Text)];
-                                iDIRTYPE = replaceType[Convert.ToInt32(LV_FieldName.Items[4].SubItems[2].Text)];
-                                iDIRECTION = replaceType[Convert.ToInt32(LV_FieldName.Items[5].SubItems[2].Text)];
-                                iREQ = @"insert into speedcam (X,Y,TYPE,SPEED,DIRTYPE,DIRECTION) values (@X,@Y,@TYPE,@SPEED,@DIRTYPE,@DIRECTION)";
-                                // The speed text is parsed with the current culture, so the
-                                // decimal separator must match the device settings.
-                                if (Convert.ToDouble(iSPEED.ToString()) > 0.0)
-                                {
-                                    sqlite_cmd = sqlite_conn.CreateCommand();
-                                    sqlite_cmd.CommandText = iREQ;
-                                    AddParameter(sqlite_cmd, "@X", iX);
-                                    AddParameter(sqlite_cmd, "@Y", iY);
-                                    AddParameter(sqlite_cmd, "@TYPE", iTYPE);
-                                    AddParameter(sqlite_cmd, "@SPEED", iSPEED);
-                                    AddParameter(sqlite_cmd, "@DIRTYPE", iDIRTYPE);
-                                    AddParameter(sqlite_cmd, "@DIRECTION", iDIRECTION);
-                                    sqlite_datareader = sqlite_cmd.ExecuteReader();
-                                }
-                                pbCount.Value = i;
+                                pbCount.Maximum = pbCount.Maximum + 1;
                             }
-                            i++;
+                        }
+                        // Line count minus the header gives the number of data rows, the highest value
+                        // i can reach. Example: 101 lines give a maximum of 100.
+                        pbCount.Maximum = pbCount.Maximum - 1;
+                    }
+                    // Загрузка данных в таблицу
+                    string[] replaceType;
+                    string iX, iY, iSPEED, iTYPE, iDIRTYPE, iDIRECTION;
+                    string iREQ;
+                    if (tbPathTrack.Text.Length > 0)
+                    {
+                        using (StreamReader sr = new StreamReader(tbPathTrack.Text))
+                        {
+                            while ((line = sr.ReadLine()) != null)
+                            {
+                                // i counts lines read, so i == 0 skips the header row.
+                                if (i > 0)
+                                {
+                                    replaceType = line.Split(',');
+                                    // Item order is fixed as X, Y, Type, Speed, Dirtype, Direction;
+                                    // these positions must match the designer item order and the
+                                    // insert column order.
+                                    iX = replaceType[Convert.ToInt32(LV_FieldName.Items[0].SubItems[2].Text)];
+                                    iY = replaceType[Convert.ToInt32(LV_FieldName.Items[1].SubItems[2].Text)];
+                                    iTYPE = replaceType[Convert.ToInt32(LV_FieldName.Items[2].SubItems[2].Text)];
+                                    iSPEED = replaceType[Convert.ToInt32(LV_FieldName.Items[3].SubItems[2].Text)];
+                                    iDIRTYPE = replaceType[Convert.ToInt32(LV_FieldName.Items[4].SubItems[2].Text)];
+                                    iDIRECTION = replaceType[Convert.ToInt32(LV_FieldName.Items[5].SubItems[2].Text)];
+                                    iREQ = @"insert into speedcam (X,Y,TYPE,SPEED,DIRTYPE,DIRECTION) values (@X,@Y,@TYPE,@SPEED,@DIRTYPE,@DIRECTION)";
+                                    // The speed text is parsed with the current culture, so the
+                                    // decimal separator must match the device settings.
+                                    if (Convert.ToDouble(iSPEED.ToString()) > 0.0)
+                                    {
+                                        sqlite_cmd = sqlite_conn.CreateCommand();
+                                        sqlite_cmd.CommandText = iREQ;
+                                        AddParameter(sqlite_cmd, "@X", iX);
+                                        AddParameter(sqlite_cmd, "@Y", iY);
+                                        AddParameter(sqlite_cmd, "@TYPE", iTYPE);
+                                        AddParameter(sqlite_cmd, "@SPEED", iSPEED);
+                                        AddParameter(sqlite_cmd, "@DIRTYPE", iDIRTYPE);
+                                        AddParameter(sqlite_cmd, "@DIRECTION", iDIRECTION);
+                                        sqlite_datareader = sqlite_cmd.ExecuteReader();
+                                        sqlite_datareader.Close();
+                                    }
+                                    pbCount.Value = i;
+                                }
+                                i++;
+                            }
                         }
                     }
+                    sqlite_cmd = sqlite_conn.CreateCommand();
+                    sqlite_cmd.CommandText = "commit";
+                    sqlite_cmd.ExecuteNonQuery();
+                }
+                catch
+                {
+                    sqlite_cmd = sqlite_conn.CreateCommand();
+                    sqlite_cmd.CommandText = "rollback";
+                    sqlite_cmd.ExecuteNonQuery();
+                    throw;
                 }
             }
-            // Reset after the import, and also when the mapping is incomplete and nothing was
-            // imported.
+            // Reset after the import, and also when the mapping is incomplete or there is no
+            // database and nothing was imported.
             pbCount.Value = 0;
         }
     }
