@@ -745,14 +745,17 @@ namespace CyneRel
 
             Thread tUpdData, tSpeedCam, tSpeedCamCount, tSMS;
 
+            // The GPS events are subscribed once; the handlers only keep the latest position and
+            // device state.
+            gps.DeviceStateChanged += new DeviceStateChangedEventHandler(gps_DeviceStateChanged);
+            gps.LocationChanged += new LocationChangedEventHandler(gps_LocationChanged);
+
                 // The main loop runs while BL_GPS_On is "1", with about one tick per second plus
                 // the work time. Setting the value to "0" ends the loop and triggers the shutdown
                 // below; any other value ends the loop without it.
                 while (getState.Equals("1"))
                 {
                   /**************************************Раздел обновления данных*********************************/
-                  gps.DeviceStateChanged += new DeviceStateChangedEventHandler(gps_DeviceStateChanged);
-                  gps.LocationChanged += new LocationChangedEventHandler(gps_LocationChanged);
 
                         try
                         {
