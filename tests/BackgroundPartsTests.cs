@@ -43,7 +43,7 @@ namespace Tests
                 "BL_GPS_StatDistance", "BL_GPS_StatTimeMarshrut", "BL_GPS_Altimetr1", "BL_GPS_Altimetr2", "BL_GPS_Altimetr3",
                 "BL_GPS_Satellites", "BL_GPS_PDOP", "BL_GPS_HDOP", "BL_GPS_SynchroTime", "BL_GPS_SpeedCams",
                 "BL_GPS_SatellitesID_1", "BL_GPS_SatellitesID_3", "BL_GPS_SatellitesID_4", "BL_GPS_SatellitesAzimuth_1",
-                "BL_GPS_SatellitesElevation_1", "BL_GPS_SatellitesCalculate_1", "BL_GPS_SatellitesPosX_1",
+                "BL_GPS_SatellitesElevation_1", "BL_GPS_SatellitesCalculate_1", "BL_GPS_SatellitesPosX_1", "BL_GPS_SatellitesPosY_1",
                 "BL_GPS_SpeedCam_Speed_1", "BL_GPS_SpeedCam_Speed_2", "BL_GPS_SpeedCam_Speed_3", "BL_GPS_SpeedCam_X_1", "BL_GPS_SpeedCam_Y_1" };
             List<object> script = new List<object> { 24 };
             script.AddRange(asked);
@@ -164,7 +164,10 @@ namespace Tests
             Assert.Equal("90", v["BL_GPS_SatellitesAzimuth_1"]);
             Assert.Equal("45", v["BL_GPS_SatellitesElevation_1"]);
             Assert.Equal("1", v["BL_GPS_SatellitesCalculate_1"]);
-            Assert.NotEqual("235", v["BL_GPS_SatellitesPosX_1"]);
+            // Satellite 5, due east at 45° elevation on a plot scaled to the highest one used (60°):
+            // right of the centre (235, 180) by 45 * 146 / 65, less the icon's 16 px.
+            Assert.Equal("320", v["BL_GPS_SatellitesPosX_1"]);
+            Assert.Equal("164", v["BL_GPS_SatellitesPosY_1"]);
         }
 
         [Fact]

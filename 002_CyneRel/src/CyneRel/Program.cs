@@ -1266,7 +1266,7 @@ namespace CyneRel
                         }
 
                         //Расчет координат спутников
-                        z7 = BdChSat / (MaxElev + 5);
+                        z7 = Convert.ToDouble(BdChSat) / (MaxElev + 5);
 
                         for (SicleX = 0; SicleX < position.SatelliteCount; SicleX++)
                         {
@@ -1284,7 +1284,7 @@ namespace CyneRel
 
                             if (satInSol[SicleX].Azimuth >= 90 & satInSol[SicleX].Azimuth < 270)
                             {
-                                dimx = Convert.ToInt32(Math.Round(SPS_BALL2D_X - Math.Sin(DegToRad(satInSol[SicleX].Azimuth)) * satInSol[SicleX].Elevation * z7, 0))-16;
+                                dimx = Convert.ToInt32(Math.Round(SPS_BALL2D_X + Math.Sin(DegToRad(satInSol[SicleX].Azimuth)) * satInSol[SicleX].Elevation * z7, 0))-16;
                                 dimy = Convert.ToInt32(Math.Round(SPS_BALL2D_Y - Math.Cos(DegToRad(satInSol[SicleX].Azimuth)) * satInSol[SicleX].Elevation * z7, 0))+16;
                             }
 
