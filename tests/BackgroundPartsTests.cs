@@ -178,8 +178,9 @@ namespace Tests
             Assert.Equal("60", v["BL_GPS_SpeedCam_Speed_1"]);
             Assert.Equal("40", v["BL_GPS_SpeedCam_Speed_2"]);
             Assert.Equal("0", v["BL_GPS_SpeedCam_Speed_3"]);
-            Assert.NotEqual("0", v["BL_GPS_SpeedCam_X_1"]);
-            Assert.NotEqual("0", v["BL_GPS_SpeedCam_Y_1"]);
+            // The first camera lies south-west of the fix: left of and below the centre (235, 235).
+            Assert.InRange(int.Parse(v["BL_GPS_SpeedCam_X_1"]), 150, 234);
+            Assert.InRange(int.Parse(v["BL_GPS_SpeedCam_Y_1"]), 150, 234);
         }
 
         [Fact]

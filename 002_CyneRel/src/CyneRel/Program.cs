@@ -1050,10 +1050,9 @@ namespace CyneRel
                             int dimx = 0;
                             int dimy = 0;
 
-                            // Screen offset from the plot centre (235, -235) by bearing. For
-                            // bearings from 90° up to but not including 270°, the sign of the x
-                            // term is flipped. A bearing of -1 from a failed AzPoint_Ball matches
-                            // no branch, and the camera keeps dimx = dimy = 0.
+                            // Screen offset from the plot centre (235, -235) by bearing, with east
+                            // to the right in every quadrant. A bearing of -1 from a failed
+                            // AzPoint_Ball matches no branch, and the camera keeps dimx = dimy = 0.
                             if ((A >= 0 & A < 90) || (A > 270 & A <= 360))
                             {
                                 dimx = Convert.ToInt32(Math.Round(SPC_BALL2D_X + Math.Sin(DegToRad(A)) * Distancia * SC_POW, 0));
@@ -1062,7 +1061,7 @@ namespace CyneRel
 
                             if (A >= 90 & A < 270)
                             {
-                                dimx = Convert.ToInt32(Math.Round(SPC_BALL2D_X - Math.Sin(DegToRad(A)) * Distancia * SC_POW, 0));
+                                dimx = Convert.ToInt32(Math.Round(SPC_BALL2D_X + Math.Sin(DegToRad(A)) * Distancia * SC_POW, 0));
                                 dimy = Convert.ToInt32(Math.Round(SPC_BALL2D_Y - Math.Cos(DegToRad(A)) * Distancia * SC_POW, 0));
                             }
 
