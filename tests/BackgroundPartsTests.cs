@@ -12,8 +12,8 @@ namespace Tests
     /// <summary>
     /// One run of the tracker (002) through the Manila stand-in on a log of 20 fixes moving
     /// north-east from 55.75 N 37.60 E (speed rising from 5 to 19 knots, altitude 150 to 169 m),
-    /// then a fix standing still there. Its answers are read after 24 s; the registry and the track
-    /// folder after it was switched off.
+    /// then a fix standing still there, with no radar range stored. Its answers are read after
+    /// 24 s; the registry and the track folder after it was switched off.
     /// </summary>
     public abstract class TrackerRun
     {
@@ -34,7 +34,7 @@ namespace Tests
             Phone.WriteRegistry(Home, Phone.Manila, new Dictionary<string, string>
             {
                 { "BL_GPS_AutoRecordTrack", "1" }, { "BL_GPS_FormatTrack", formatTrack }, { "BL_GPS_PathTrack", Tracks },
-                { "BL_GPS_SatellitesBig", "1" }, { "BL_GPS_RadarBig", radarBig }, { "BL_GPS_SpeedCam_Distance", "500" },
+                { "BL_GPS_SatellitesBig", "1" }, { "BL_GPS_RadarBig", radarBig },
                 { "BL_GPS_SynchroTime", "1" }, { "BL_GPS_SendSMSAuto", "1" }, { "BL_GPS_SendSMSTime", "5" },
                 { "BL_PROG_PARAM1000", smsNumber }, { "BL_GPS_SendSMSRecipient", "Anna" },
             });

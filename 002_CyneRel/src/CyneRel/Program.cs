@@ -1102,9 +1102,8 @@ namespace CyneRel
         {
             int Sp = 0;
             double minx, miny, maxx, maxy;
-            // This reads the radius without the default of 500 used by UpdateSpeedCam. It relies
-            // on that method having already written a non-zero value.
-            int MR = Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", 0));
+            // A radius not stored yet counts as the 500 m that UpdateSpeedCam also takes.
+            int MR = Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", 500));
 
                 try
                 {
