@@ -1876,7 +1876,7 @@ namespace CyneRel
             Recipient = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSRecipient", "").ToString();
 
             DateTime now = DateTime.Now;
-            string sbDate = now.Date.ToString();
+            string sbDate = now.ToShortDateString();
             // The time of day is printed in full, fractional seconds included.
             string sbTime = now.TimeOfDay.ToString();
 
@@ -1892,8 +1892,7 @@ namespace CyneRel
                     {
                         //Отправка СМС
                         string sbSMS = "";
-                        // Only the first 8 characters of the culture-formatted date are used.
-                        sbSMS = sbSMS + SbDate + " - " + sbDate.Substring(0, 8);
+                        sbSMS = sbSMS + SbDate + " - " + sbDate;
                         sbSMS = sbSMS + ", " + SbTime + " - " + sbTime;
                         sbSMS = sbSMS + ", " + SbLat + " - " + Lat;
                         sbSMS = sbSMS + ", " + SbLon + " - " + Lon;
