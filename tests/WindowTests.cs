@@ -141,12 +141,15 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_a_max_speed_that_is_not_a_number_stops_apply()
+        public void S1_a_max_speed_that_is_not_a_number_is_not_stored()
         {
             Tab(2);
             Control<TextBox>("tbMaxSpeed").Text = "fast";
-            Assert.Throws<FormatException>(() => Phone.Click(form, "menuItem1_Click"));
-            Assert.Equal("700", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
+            Control<TextBox>("tbDalnostSpeedCam").Text = "800";
+            Phone.Click(form, "menuItem1_Click");
+            Assert.Equal("90", Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeed", ""));
+            Assert.Equal("90", Control<TextBox>("tbMaxSpeed").Text);
+            Assert.Equal("800", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
         }
 
         [Fact]

@@ -1378,11 +1378,17 @@ namespace TorneNo
             // Time & Speed
             else if (tcSettings.SelectedIndex == 2)
             {
-                Registry.SetValue(keyLocalDC, "BL_GPS_MaxSpeed", tbMaxSpeed.Text);
-                // The speed limit is stored twice: as text and as a DWORD. Convert.ToInt32 throws
-                // FormatException on empty or non-numeric text and OverflowException on values
-                // beyond Int32, and this branch has no catch.
-                Registry.SetValue(keyLocalDC, "BL_GPS_MaxSpeedD", Convert.ToInt32(tbMaxSpeed.Text), Microsoft.Win32.RegistryValueKind.DWord);
+                try
+                {
+                    // The speed limit is stored twice: as a DWORD and as text. Convert.ToInt32
+                    // throws on empty, non-numeric or too large text; then neither is stored, and
+                    // the tab shows the stored limit again.
+                    Registry.SetValue(keyLocalDC, "BL_GPS_MaxSpeedD", Convert.ToInt32(tbMaxSpeed.Text), Microsoft.Win32.RegistryValueKind.DWord);
+                    Registry.SetValue(keyLocalDC, "BL_GPS_MaxSpeed", tbMaxSpeed.Text);
+                }
+                catch
+                {
+                }
                 Registry.SetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", tbDalnostSpeedCam.Text);
                 GetRegDate();
                 UpdateTimeSpeed();
