@@ -1575,11 +1575,11 @@ namespace TorneNo
         }
 
         /// <summary>
-        /// If the list is cleared, SelectedIndex may become -1, and this indexer throws.
+        /// If the list is cleared, nothing is selected; the empty id then matches no entry.
         /// </summary>
         private void lbFilesLocales_SelectedIndexChanged(object sender, EventArgs e)
         {
-            SelectLang(lbFilesLocales.Items[lbFilesLocales.SelectedIndex].ToString());
+            SelectLang(Convert.ToString(lbFilesLocales.SelectedItem));
         }
 
         /// <summary>
