@@ -158,7 +158,7 @@ namespace Tests
             string index = File.ReadAllText("/windows/311650cc_manila");
             try
             {
-                File.WriteAllText("/windows/311650cc_manila", index.Replace("</body>", "<trans-unit id=\"xx-test\" source=\"test_manila\" /></body>"));
+                File.WriteAllText("/windows/311650cc_manila", index.Replace("</body>", "<trans-unit id=\"XX-Test\" source=\"test_manila\" /></body>"));
                 File.WriteAllText("/windows/test_manila", "<xliff><file><body><trans-unit id=\"fGPSSettings\"><source>Test settings</source></trans-unit></body></file></xliff>");
                 Tab(4);
                 ListBox locales = Control<ListBox>("lbFilesLocales");

@@ -123,7 +123,7 @@ namespace FentaDex
                                 if (reader.Name.Equals("trans-unit"))
                                 {
                                     CurrentElAtr = reader.GetAttribute("id").ToString();
-                                    if (locale.ToLower().Equals(CurrentElAtr))
+                                    if (locale.ToLower().Equals(CurrentElAtr.ToLower()))
                                     {
                                         localepath = @"\windows\" + reader.GetAttribute("source").ToString();
                                         break;

@@ -880,9 +880,9 @@ namespace TorneNo
                                 if (xmlReader.Name.Equals("trans-unit"))
                                 {
                                     string id2 = xmlReader.GetAttribute("id").ToString();
-                                    // The registry value is lowercased, but id2 is not, so an
-                                    // index id with capitals never matches.
-                                    if (locale.ToLower().Equals(id2))
+                                    // Both sides are lowercased, as the language list shows the
+                                    // ids, so an index id with capitals matches too.
+                                    if (locale.ToLower().Equals(id2.ToLower()))
                                     {
                                         // The file name in "source" is relative to \windows\. The
                                         // first match wins.

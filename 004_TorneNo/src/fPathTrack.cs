@@ -117,7 +117,7 @@ namespace TorneNo
 								if (reader.Name.Equals("trans-unit"))
 								{
 									string ss1 = reader.GetAttribute("id").ToString();
-									if (locale.ToLower().Equals(ss1)) 
+									if (locale.ToLower().Equals(ss1.ToLower())) 
 									{
 										localepath = @"\windows\" + reader.GetAttribute("source").ToString();
 										break;

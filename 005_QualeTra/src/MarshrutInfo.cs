@@ -158,10 +158,9 @@ namespace QualeTra
             localepath = "";
             //----Определение пути к локализации---
             string locpath = @"\windows\311650cc_manila";
-            // The index file maps a locale id to a language file. Ids are matched against the
-            // locale in lower case, so the ids in the index must be lower case. When there is no
-            // index, no locale, or no match, the English file is used and "en-us" is written back
-            // to the registry.
+            // The index file maps a locale id to a language file. Ids and the locale are both
+            // matched in lower case. When there is no index, no locale, or no match, the English
+            // file is used and "en-us" is written back to the registry.
             if (File.Exists(locpath))
             {
                 if (locale.Length > 0)
@@ -177,7 +176,7 @@ namespace QualeTra
                                 // on that throws, so every trans-unit must carry an id, and the
                                 // matching one must also carry a source.
                                 string attrid = reader.GetAttribute("id").ToString();
-                                if (locale.ToLower().Equals(attrid))
+                                if (locale.ToLower().Equals(attrid.ToLower()))
                                 {
                                     localepath = @"\windows\" + reader.GetAttribute("source").ToString();
                                     break;

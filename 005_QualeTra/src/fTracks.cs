@@ -87,10 +87,10 @@ namespace QualeTra
 						if ((reader1.NodeType == XmlNodeType.Element) && (reader1.Name.Equals("trans-unit")))
 						{
 							string ss=reader1.GetAttribute("id").ToString();
-							if (locale.ToLower().Equals(ss))
+							if (locale.ToLower().Equals(ss.ToLower()))
 							{
-								// The first trans-unit whose id matches the lowercased registry
-								// locale wins; its "source" attribute names the language file
+								// The first trans-unit whose id matches the registry locale, both
+								// lowercased, wins; its "source" attribute names the language file
 								// under \windows.
 								localepath="\\windows\\"+reader1.GetAttribute("source").ToString();
 								break;

@@ -370,9 +370,8 @@ namespace WeltaRel
                             if (XMLreader.Name.Equals("trans-unit"))
                             {
                                 string tmp = XMLreader.GetAttribute("id").ToString();
-                                // The locale is lowered before comparing, so index ids must be
-                                // lower case to match.
-                                if (locale.ToLower().Equals(tmp))
+                                // The locale and the index id are both lowered before comparing.
+                                if (locale.ToLower().Equals(tmp.ToLower()))
                                 {
                                     localepath = @"\windows\" + XMLreader.GetAttribute("source").ToString();
                                     break;

@@ -128,9 +128,9 @@ namespace WeltaRel
 							if (reader.NodeType == XmlNodeType.Element)		{
 								if (reader.Name.Equals("trans-unit"))	{
 									string localetmp=reader.GetAttribute("id").ToString();
-									// Only the registry value is lowercased, so a matching "id"
-									// attribute must already be lowercase in the index file.
-									if (locale.ToLower().Equals(localetmp))	{
+									// Both the registry value and the "id" attribute are
+									// lowercased, so capitals in either still match.
+									if (locale.ToLower().Equals(localetmp.ToLower()))	{
 										localepath="\\windows\\"+reader.GetAttribute("source").ToString();
 										break;
 									}

@@ -581,7 +581,7 @@ namespace CyneRel
                             // This throws if a trans-unit has no id attribute; the exception is
                             // not caught here.
                             name = reader.GetAttribute("id").ToString();
-                            if (getLoc.ToLower().Equals(name))
+                            if (getLoc.ToLower().Equals(name.ToLower()))
                             {
                                 pathLLang = @"\windows\" + reader.GetAttribute("source").ToString();
                                 break;
