@@ -24,7 +24,7 @@ namespace Tests
         public readonly Dictionary<string, string> After;
         public readonly Dictionary<string, string> BackLightAfter;
 
-        protected TrackerRun(string formatTrack, string radarBig, string smsNumber)
+        protected TrackerRun(string formatTrack, string radarBig, string smsNumber, string smsTime)
         {
             Outbox = Path.Combine(Home, "outbox.txt");
             string log = Path.Combine(Home, "moving.nmea");
@@ -35,7 +35,7 @@ namespace Tests
             {
                 { "BL_GPS_AutoRecordTrack", "1" }, { "BL_GPS_FormatTrack", formatTrack }, { "BL_GPS_PathTrack", Tracks },
                 { "BL_GPS_SatellitesBig", "1" }, { "BL_GPS_RadarBig", radarBig },
-                { "BL_GPS_SynchroTime", "1" }, { "BL_GPS_SendSMSAuto", "1" }, { "BL_GPS_SendSMSTime", "5" },
+                { "BL_GPS_SynchroTime", "1" }, { "BL_GPS_SendSMSAuto", "1" }, { "BL_GPS_SendSMSTime", smsTime },
                 { "BL_PROG_PARAM1000", smsNumber }, { "BL_GPS_SendSMSRecipient", "Anna" },
             });
             string[] asked = { "BL_GPS_LatStart", "BL_GPS_LatEnd", "BL_GPS_LonEnd", "BL_GPS_LatEndD", "BL_GPS_LonEndD",
@@ -99,12 +99,12 @@ namespace Tests
 
     public class GpxRun : TrackerRun
     {
-        public GpxRun() : base("0", "1", "+70001112233") { }
+        public GpxRun() : base("0", "1", "+70001112233", "5") { }
     }
 
     public class KmlRun : TrackerRun
     {
-        public KmlRun() : base("1", "0", "") { }
+        public KmlRun() : base("1", "0", "", "") { }
     }
 
     public class TrackerGpxTests : IClassFixture<GpxRun>
@@ -248,7 +248,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T6_nothing_is_sent_without_a_number()
+        public void T6_nothing_is_sent_without_a_number_or_an_interval()
         {
             Assert.False(File.Exists(run.Outbox));
         }

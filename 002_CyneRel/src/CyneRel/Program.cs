@@ -1871,8 +1871,16 @@ namespace CyneRel
             AutoSend = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSAuto", "").ToString();
             PhoneSend = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_PROG_PARAM1000", "").ToString();
             // BL_GPS_SendSMSTime is in seconds, while the loop counts milliseconds. For example,
-            // 60 becomes 60000, about 60 ticks.
-            TimeOutSend = (Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSTime", "").ToString()))*1000;
+            // 60 becomes 60000, about 60 ticks. An empty or non-numeric interval sends nothing,
+            // rather than ending the tracker from this thread.
+            try
+            {
+                TimeOutSend = (Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSTime", "").ToString()))*1000;
+            }
+            catch
+            {
+                return;
+            }
             Recipient = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSRecipient", "").ToString();
 
             DateTime now = DateTime.Now;
