@@ -336,14 +336,16 @@ namespace Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(card, "Program Files", program)));
                 File.WriteAllText(Path.Combine(card, "Program Files", program), "");
             }
+            // The phone names the card's folder without its leading backslash.
+            string cardFolder = card.TrimStart('/');
             const string cardKey = @"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory";
-            Registry.SetValue(cardKey, "Folder", card.TrimStart('/'));
+            Registry.SetValue(cardKey, "Folder", cardFolder);
             try
             {
                 Select("a_route");
                 Select("b_route");
-                Assert.Equal("\\" + card.TrimStart('/') + @"\Program Files\yandexmaps\yandexmaps.exe", form.exebs);
-                Assert.Equal("\\" + card.TrimStart('/') + @"\Program Files\GoogleMaps\GoogleMaps.exe", form.googleexebs);
+                Assert.Equal("\\" + cardFolder + @"\Program Files\yandexmaps\yandexmaps.exe", form.exebs);
+                Assert.Equal("\\" + cardFolder + @"\Program Files\GoogleMaps\GoogleMaps.exe", form.googleexebs);
             }
             finally
             {
