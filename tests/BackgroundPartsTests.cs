@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One run of the tracker (002) through the Manila stand-in on a log of 20 fixes moving
+    /// One run of the tracker (CyneRel) through the Manila stand-in on a log of 20 fixes moving
     /// north-east from 55.75 N 37.60 E (speed rising from 5 to 19 knots, altitude 150 to 169 m),
     /// then a fix standing still there, with no radar range stored. Its answers are read after
     /// 24 s; the registry and the track folder after it was switched off.
