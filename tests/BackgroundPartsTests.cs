@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T1_sms_labels_come_from_the_locale_file()
+        public void Sms_labels_come_from_the_locale_file()
         {
             string message = File.ReadAllLines(run.Outbox)[0];
             Assert.Contains("Date - ", message);
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T2_each_tick_publishes_the_fix_and_the_route_statistics()
+        public void Each_tick_publishes_the_fix_and_the_route_statistics()
         {
             Dictionary<string, string> v = run.During;
             Assert.Equal("55°45'7'' N", v["BL_GPS_LatEnd"]);
@@ -155,7 +155,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T3_sky_plot_shows_the_satellites_used()
+        public void Sky_plot_shows_the_satellites_used()
         {
             Dictionary<string, string> v = run.During;
             Assert.Equal("5", v["BL_GPS_SatellitesID_1"]);
@@ -171,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T4_radar_shows_the_nearby_cameras_only()
+        public void Radar_shows_the_nearby_cameras_only()
         {
             Dictionary<string, string> v = run.During;
             Assert.Equal("2", v["BL_GPS_SpeedCams"]);
@@ -184,7 +184,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T5_the_recorded_track_is_written_as_gpx_that_track_info_reads()
+        public void The_recorded_track_is_written_as_gpx_that_track_info_reads()
         {
             string track = Assert.Single(Directory.GetFiles(run.Tracks, "BL_Y_*.gpx"));
             Assert.Matches("<trkpt lat=\"55\\.751[5-8]\" lon=\"37\\.601[5-8]\">\\s*<ele>16[5-8]</ele>", File.ReadAllText(track));
@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T6_position_is_sent_by_sms_at_the_interval()
+        public void Position_is_sent_by_sms_at_the_interval()
         {
             string[] messages = File.ReadAllLines(run.Outbox);
             Assert.InRange(messages.Length, 3, 5);
@@ -206,13 +206,13 @@ namespace Tests
         }
 
         [Fact]
-        public void T7_clock_request_is_cleared()
+        public void Clock_request_is_cleared()
         {
             Assert.Equal("0", run.During["BL_GPS_SynchroTime"]);
         }
 
         [Fact]
-        public void T8_switch_off_restores_timeouts_and_publishes_no_data()
+        public void Switch_off_restores_timeouts_and_publishes_no_data()
         {
             Assert.Equal("60", run.BackLightAfter["BatteryTimeout"]);
             Assert.Equal("--°--'--''", run.After["BL_GPS_LatEnd"]);
@@ -234,21 +234,21 @@ namespace Tests
         }
 
         [Fact]
-        public void T4_without_the_radar_only_the_count_is_published()
+        public void Without_the_radar_only_the_count_is_published()
         {
             Assert.Equal("2", run.During["BL_GPS_SpeedCams"]);
             Assert.Equal("", run.During["BL_GPS_SpeedCam_Speed_1"]);
         }
 
         [Fact]
-        public void T5_format_1_writes_the_track_as_kml()
+        public void Format_1_writes_the_track_as_kml()
         {
             string track = Assert.Single(Directory.GetFiles(run.Tracks, "BL_G_*.kml"));
             Assert.Matches("37\\.601[5-8],55\\.751[5-8],16[5-8]", File.ReadAllText(track));
         }
 
         [Fact]
-        public void T6_nothing_is_sent_without_a_number_or_an_interval()
+        public void Nothing_is_sent_without_a_number_or_an_interval()
         {
             Assert.False(File.Exists(run.Outbox));
         }
@@ -257,7 +257,7 @@ namespace Tests
     public class TiltTests
     {
         [Fact]
-        public void G1_publishes_the_tilt_while_on_and_resets_it_when_off()
+        public void Publishes_the_tilt_while_on_and_resets_it_when_off()
         {
             string home = Phone.TempFolder();
             string tilt = Path.Combine(home, "tilt.txt");

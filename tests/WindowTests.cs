@@ -13,7 +13,7 @@ namespace Tests
     public class WaypointTests
     {
         [Fact]
-        public void F1_save_appends_the_shown_position_to_mypoints()
+        public void Save_appends_the_shown_position_to_mypoints()
         {
             string tracks = Phone.TempFolder();
             string file = Path.Combine(tracks, "mypoints.wpt");
@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_each_tab_shows_the_stored_values_and_apply_stores_the_tab_shown()
+        public void Each_tab_shows_the_stored_values_and_apply_stores_the_tab_shown()
         {
             Assert.True(Control<RadioButton>("rbGPSLogHand").Checked);
             Assert.True(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_a_max_speed_that_is_not_a_number_is_not_stored()
+        public void A_max_speed_that_is_not_a_number_is_not_stored()
         {
             Tab(2);
             Control<TextBox>("tbMaxSpeed").Text = "fast";
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_language_apply_relabels_the_form_from_the_chosen_file()
+        public void Language_apply_relabels_the_form_from_the_chosen_file()
         {
             string index = File.ReadAllText("/windows/311650cc_manila");
             try
@@ -179,7 +179,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S2_folder_picker_browses_and_save_fills_the_field()
+        public void Folder_picker_browses_and_save_fills_the_field()
         {
             Directory.CreateDirectory(Path.Combine(tracks, "trips", "summer"));
             string typed = tracks.Replace('/', '\\') + "\\";
@@ -206,7 +206,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S2_cancel_leaves_the_folder_as_it_was()
+        public void Cancel_leaves_the_folder_as_it_was()
         {
             Action check = Phone.WhenShown<TorneNo.fPathTrack>(picker => Phone.Click(picker, "ExitSaveArchiveMenu_Click"));
             Phone.Click(form, "pbSearch_Click");
@@ -216,7 +216,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S3_select_without_the_contact_picker_reloads_the_sms_tab()
+        public void Select_without_the_contact_picker_reloads_the_sms_tab()
         {
             Tab(1);
             Registry.SetValue(Phone.ManilaKey, "BL_PROG_PARAM1000", "+79990000000");
@@ -265,14 +265,14 @@ namespace Tests
         }
 
         [Fact]
-        public void Q1_lists_the_tracks_sorted_with_their_icons()
+        public void Lists_the_tracks_sorted_with_their_icons()
         {
             Assert.Equal(new[] { "a_route", "b_route", "c_route" }, List().Items.Cast<ListViewItem>().Select(i => i.Text));
             Assert.Equal(new[] { 0, 0, 1 }, List().Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
         }
 
         [Fact]
-        public void Q2_track_info_shows_each_point_and_the_totals()
+        public void Track_info_shows_each_point_and_the_totals()
         {
             string[][] rows = null;
             string[] totals = null;
@@ -293,7 +293,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q2_Q4_menu_actions_before_any_selection_do_nothing()
+        public void Menu_actions_before_any_selection_do_nothing()
         {
             foreach (string handler in new[] { "menuItem5_Click", "menuItem3_Click", "mOpenGoogle_Click" })
             {
@@ -304,7 +304,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q3_delete_asks_then_removes_the_track()
+        public void Delete_asks_then_removes_the_track()
         {
             Select("a_route");
             Phone.Click(form, "menuItem4_Click");
@@ -313,7 +313,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q4_open_in_maps_closes_the_list_when_no_maps_program_is_installed()
+        public void Open_in_maps_closes_the_list_when_no_maps_program_is_installed()
         {
             Select("b_route");
             Phone.Click(form, "menuItem3_Click");
@@ -328,7 +328,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q4_maps_programs_on_the_storage_card_are_found_on_every_selection()
+        public void Maps_programs_on_the_storage_card_are_found_on_every_selection()
         {
             string card = Phone.TempFolder();
             foreach (string program in new[] { "yandexmaps/yandexmaps.exe", "GoogleMaps/GoogleMaps.exe" })
@@ -418,7 +418,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W1_the_chosen_file_header_fills_the_field_list()
+        public void The_chosen_file_header_fills_the_field_list()
         {
             Assert.Equal(2, pickerIcons);
             Assert.EndsWith("/cams.txt", Phone.Field<TextBox>(form, "tbPathTrack").Text);
@@ -426,7 +426,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W2_update_replaces_the_cameras_with_the_rows_that_have_a_speed()
+        public void Update_replaces_the_cameras_with_the_rows_that_have_a_speed()
         {
             int[] columns = { 1, 2, 3, 4, 5, 6 };
             for (int i = 0; i < 6; i++)
@@ -439,7 +439,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W2_with_a_field_detached_update_imports_nothing()
+        public void With_a_field_detached_update_imports_nothing()
         {
             for (int i = 0; i < 6; i++)
             {
@@ -452,7 +452,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W2_a_row_that_cannot_be_imported_keeps_the_cameras_stored()
+        public void A_row_that_cannot_be_imported_keeps_the_cameras_stored()
         {
             File.AppendAllText(Path.Combine(folder, "cams.txt"), "4,37.64,55.79,1,fast,0,0\n");
             for (int i = 0; i < 6; i++)
@@ -464,7 +464,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W2_without_a_database_at_load_update_imports_nothing()
+        public void Without_a_database_at_load_update_imports_nothing()
         {
             // As at a fresh start, no connection is open before the form loads.
             typeof(WeltaRel.MainSCC).GetField("sqlite_conn", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
