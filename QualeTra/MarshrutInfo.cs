@@ -548,7 +548,7 @@ namespace QualeTra
 
         }
         //---------------------------------
-        private void menuItem2_Click(object sender, System.EventArgs e)
+        private void mExit_Click(object sender, System.EventArgs e)
         {
             this.DialogResult = DialogResult.Cancel;
         }
@@ -808,7 +808,7 @@ public static double AzPoint_Ball(double aFi1, //Первая точка - ши�
             // mExit
             // 
             this.mExit.Text = "Выход";
-            this.mExit.Click += new System.EventHandler(this.menuItem2_Click);
+            this.mExit.Click += new System.EventHandler(this.mExit_Click);
             // 
             // panel1
             // 

@@ -254,12 +254,12 @@ namespace QualeTra
 
 		}
 
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void mExit_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void mOpenYandex_Click(object sender, System.EventArgs e)
 		{
 
 			string exep=exebs;
@@ -280,7 +280,7 @@ namespace QualeTra
 			}
 		}
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void mDelete_Click(object sender, System.EventArgs e)
 		{
 			if(System.IO.File.Exists(SPath)==true)
 			{
@@ -354,7 +354,7 @@ namespace QualeTra
 			catch{SPath = ""; FileName = "";}
 		}
 
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void mTrackInfo_Click(object sender, System.EventArgs e)
 		{
 			if (LV_ProgramList.SelectedIndices.Count>0)
 			{
@@ -434,7 +434,7 @@ namespace QualeTra
 			// mTrackInfo
 			// 
 			this.mTrackInfo.Text = "Информация о маршруте";
-			this.mTrackInfo.Click += new System.EventHandler(this.menuItem5_Click);
+			this.mTrackInfo.Click += new System.EventHandler(this.mTrackInfo_Click);
 			// 
 			// menuItem2
 			// 
@@ -443,7 +443,7 @@ namespace QualeTra
 			// mOpenYandex
 			// 
 			this.mOpenYandex.Text = "Открыть Yandex Карты";
-			this.mOpenYandex.Click += new System.EventHandler(this.menuItem3_Click);
+			this.mOpenYandex.Click += new System.EventHandler(this.mOpenYandex_Click);
 			// 
 			// mOpenGoogle
 			// 
@@ -457,12 +457,12 @@ namespace QualeTra
 			// mDelete
 			// 
 			this.mDelete.Text = "Удалить";
-			this.mDelete.Click += new System.EventHandler(this.menuItem4_Click);
+			this.mDelete.Click += new System.EventHandler(this.mDelete_Click);
 			// 
 			// mExit
 			// 
 			this.mExit.Text = "Выход";
-			this.mExit.Click += new System.EventHandler(this.menuItem2_Click);
+			this.mExit.Click += new System.EventHandler(this.mExit_Click);
 			// 
 			// LV_ProgramList
 			// 

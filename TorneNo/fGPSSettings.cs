@@ -207,12 +207,12 @@ namespace TorneNo
 			// mSave
 			// 
 			this.mSave.Text = "Применить";
-			this.mSave.Click += new System.EventHandler(this.menuItem1_Click);
+			this.mSave.Click += new System.EventHandler(this.mSave_Click);
 			// 
 			// mExit
 			// 
 			this.mExit.Text = "Выход";
-			this.mExit.Click += new System.EventHandler(this.menuItem2_Click);
+			this.mExit.Click += new System.EventHandler(this.mExit_Click);
 			// 
 			// pbMain
 			// 
@@ -245,7 +245,7 @@ namespace TorneNo
 			this.tcSettings.SelectedIndex = 0;
 			this.tcSettings.Size = new System.Drawing.Size(240, 242);
 			this.tcSettings.TabIndex = 0;
-			this.tcSettings.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
+			this.tcSettings.SelectedIndexChanged += new System.EventHandler(this.tcSettings_SelectedIndexChanged);
 			// 
 			// tpGPS
 			// 
@@ -1297,7 +1297,7 @@ namespace TorneNo
 		/// Each page pulls its values from the fields only when it becomes the selected tab. Pages
 		/// that are never opened keep their designer or localized texts.
 		/// </summary>
-		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void tcSettings_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			if(tcSettings.SelectedIndex == 0)
 			{
@@ -1325,7 +1325,7 @@ namespace TorneNo
 		/// Apply saves only the page that is currently selected. Each branch then re-reads the
 		/// registry and refreshes that page, so the controls show what was actually stored.
 		/// </summary>
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void mSave_Click(object sender, System.EventArgs e)
 		{
 			// GPS
 			if(tcSettings.SelectedIndex == 0)
@@ -1488,7 +1488,7 @@ namespace TorneNo
             CloseKB();
         }
 
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void mExit_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}

@@ -96,7 +96,7 @@ namespace WeltaRel
             // mExit
             // 
             this.mExit.Text = "Выход";
-            this.mExit.Click += new System.EventHandler(this.menuItem1_Click);
+            this.mExit.Click += new System.EventHandler(this.mExit_Click);
             // 
             // panel9
             // 
@@ -492,7 +492,7 @@ namespace WeltaRel
             }
         }
 
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void mExit_Click(object sender, EventArgs e)
         {
             this.Close();
         }

@@ -46,7 +46,7 @@ namespace WeltaRel
 			this.mainMenu2.MenuItems.Add(this.mExit);
 			// mExit
 			this.mExit.Text = "Выход";
-			this.mExit.Click += new System.EventHandler(this.ExitSaveArchiveMenu_Click);
+			this.mExit.Click += new System.EventHandler(this.mExit_Click);
 			// LV_ProgramList
 			this.LV_ProgramList.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
 			this.LV_ProgramList.Columns.Add(this.chPathFileSpeedCam);
@@ -87,7 +87,7 @@ namespace WeltaRel
 			this.MinimizeBox = false;
 			this.Name = "fPathFileSpeedCam";
 			this.Text = "Выбор";
-			this.Load += new System.EventHandler(this.fPathTrack_Load);
+			this.Load += new System.EventHandler(this.fPathFileSpeedCam_Load);
 			this.panel2.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
@@ -104,7 +104,7 @@ namespace WeltaRel
 		}
 
 
-		private void fPathTrack_Load(object sender, System.EventArgs e)
+		private void fPathFileSpeedCam_Load(object sender, System.EventArgs e)
 		{
 			Localization();
 			ReadProgramList();
@@ -280,7 +280,7 @@ namespace WeltaRel
 			Cursor.Current = Cursors.Default;
 		}
 
-		private void ExitSaveArchiveMenu_Click(object sender, System.EventArgs e)
+		private void mExit_Click(object sender, System.EventArgs e)
 		{
 			DialogResult = DialogResult.Cancel;
 		}

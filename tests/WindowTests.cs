@@ -105,7 +105,7 @@ namespace Tests
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Control<CheckBox>("rbGPS_YandexMaps"), new object[] { EventArgs.Empty });
             Assert.False(Control<CheckBox>("rbGPS_GoogleMaps").Checked);
             Control<TextBox>("tbPathTrack").Text = "/elsewhere/";
-            Phone.Click(form, "menuItem1_Click");
+            Phone.Click(form, "mSave_Click");
             Assert.Equal("1", Registry.GetValue(Phone.ManilaKey, "BL_GPS_AutoRecordTrack", ""));
             Assert.Equal("0", Registry.GetValue(Phone.ManilaKey, "BL_GPS_FormatTrack", ""));
             Assert.Equal("/elsewhere/", Registry.GetValue(Phone.ManilaKey, "BL_GPS_PathTrack", ""));
@@ -117,7 +117,7 @@ namespace Tests
             Control<TextBox>("tbRecipients").Text = "Boris";
             Control<TextBox>("tbTimeOutSMS").Text = "30";
             Control<RadioButton>("rbSMSHand").Checked = true;
-            Phone.Click(form, "menuItem1_Click");
+            Phone.Click(form, "mSave_Click");
             Assert.Equal("Boris", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSRecipient", ""));
             Assert.Equal("30", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSTime", ""));
             Assert.Equal("0", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SendSMSAuto", ""));
@@ -127,7 +127,7 @@ namespace Tests
             Assert.Equal("700", Control<TextBox>("tbDalnostSpeedCam").Text);
             Control<TextBox>("tbMaxSpeed").Text = "110";
             Control<TextBox>("tbDalnostSpeedCam").Text = "800";
-            Phone.Click(form, "menuItem1_Click");
+            Phone.Click(form, "mSave_Click");
             Assert.Equal("110", Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeed", ""));
             Assert.Equal(110, Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeedD", 0));
             Assert.Equal("800", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
@@ -136,7 +136,7 @@ namespace Tests
             Tab(3);
             Assert.True(Control<RadioButton>("rbSkinWhite").Checked);
             Control<RadioButton>("rbSkinBlack").Checked = true;
-            Phone.Click(form, "menuItem1_Click");
+            Phone.Click(form, "mSave_Click");
             Assert.Equal("black", Registry.GetValue(Phone.ManilaKey, "BL_GPS_NameSkin", ""));
         }
 
@@ -146,7 +146,7 @@ namespace Tests
             Tab(2);
             Control<TextBox>("tbMaxSpeed").Text = "fast";
             Control<TextBox>("tbDalnostSpeedCam").Text = "800";
-            Phone.Click(form, "menuItem1_Click");
+            Phone.Click(form, "mSave_Click");
             Assert.Equal("90", Registry.GetValue(Phone.ManilaKey, "BL_GPS_MaxSpeed", ""));
             Assert.Equal("90", Control<TextBox>("tbMaxSpeed").Text);
             Assert.Equal("800", Registry.GetValue(Phone.ManilaKey, "BL_GPS_SpeedCam_Distance", ""));
@@ -166,7 +166,7 @@ namespace Tests
                 Assert.Equal("en-us", locales.SelectedItem);
                 locales.SelectedItem = "xx-test";
                 Assert.Equal(@"\windows\test_manila", Control<Label>("lbLocaleFile").Text);
-                Phone.Click(form, "menuItem1_Click");
+                Phone.Click(form, "mSave_Click");
                 Assert.Equal("xx-test", Registry.GetValue(Phone.ManilaKey, "Locale", ""));
                 Assert.Equal("Test settings", form.Text);
             }
@@ -280,10 +280,10 @@ namespace Tests
             {
                 rows = Phone.Field<ListView>(info, "lvMarshrut").Items.Cast<ListViewItem>().Select(r => r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToArray();
                 totals = new[] { "lbRasstoyanie", "lbSpeedMax", "lbSpeedSr", "lbTime" }.Select(label => Phone.Field<Label>(info, label).Text).ToArray();
-                Phone.Click(info, "menuItem2_Click");
+                Phone.Click(info, "mExit_Click");
             });
             Select("b_route");
-            Phone.Click(form, "menuItem5_Click");
+            Phone.Click(form, "mTrackInfo_Click");
             check();
 
             Assert.Equal(3, rows.Length);
@@ -295,7 +295,7 @@ namespace Tests
         [Fact]
         public void Menu_actions_before_any_selection_do_nothing()
         {
-            foreach (string handler in new[] { "menuItem5_Click", "menuItem3_Click", "mOpenGoogle_Click" })
+            foreach (string handler in new[] { "mTrackInfo_Click", "mOpenYandex_Click", "mOpenGoogle_Click" })
             {
                 Phone.Click(form, handler);
             }
@@ -307,7 +307,7 @@ namespace Tests
         public void Delete_asks_then_removes_the_track()
         {
             Select("a_route");
-            Phone.Click(form, "menuItem4_Click");
+            Phone.Click(form, "mDelete_Click");
             Assert.False(File.Exists(Path.Combine(tracks, "a_route.gpx")));
             Assert.Equal(new[] { "b_route", "c_route" }, List().Items.Cast<ListViewItem>().Select(i => i.Text));
         }
@@ -316,7 +316,7 @@ namespace Tests
         public void Open_in_maps_closes_the_list_when_no_maps_program_is_installed()
         {
             Select("b_route");
-            Phone.Click(form, "menuItem3_Click");
+            Phone.Click(form, "mOpenYandex_Click");
             Assert.True(form.IsDisposed);
 
             QualeTra.fTracks google = new QualeTra.fTracks();
