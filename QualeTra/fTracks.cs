@@ -18,7 +18,7 @@ namespace QualeTra
 		private const string keyLocalDC = @"HKEY_CURRENT_USER\Software\HTC\Manila";
 
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.ListView LV_ProgramList;
+		private System.Windows.Forms.ListView LV_Tracks;
 		private System.Windows.Forms.ColumnHeader chTracks;
 		public  string SPath = "";
 		public string exePath = "";
@@ -54,9 +54,9 @@ namespace QualeTra
 
 		private void fTracks_Load(object sender, System.EventArgs e)
 		{
-			LV_ProgramList.Columns[0].Width = 600;
+			LV_Tracks.Columns[0].Width = 600;
 			// Leaves 30 pixels below the list, sized from the form height at load time only.
-			LV_ProgramList.Height = this.Height - 30;
+			LV_Tracks.Height = this.Height - 30;
 
 
 			bs= @"\yandexmaps\waypoints\";		
@@ -64,7 +64,7 @@ namespace QualeTra
 			path = bs;		
 
 			Localization();
-			ReadProgramList();
+			ReadTrackList();
 		}
 
 
@@ -180,9 +180,9 @@ namespace QualeTra
 		}
 
 
-		private void ReadProgramList()
+		private void ReadTrackList()
 		{
-			LV_ProgramList.Items.Clear();
+			LV_Tracks.Items.Clear();
 			string tqq= Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
 
 			string d="";
@@ -202,8 +202,8 @@ namespace QualeTra
 			if(path.Length > 0)
 			{
 				System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
-				LV_ProgramList.BeginUpdate();
-				LV_ProgramList.Items.Clear();
+				LV_Tracks.BeginUpdate();
+				LV_Tracks.Items.Clear();
 				String [] flist = System.IO.Directory.GetFiles(path);
 				System.Collections.ArrayList fsort = new System.Collections.ArrayList(flist.Length);
 				for(int i=0; i<flist.Length; i++)
@@ -245,10 +245,10 @@ namespace QualeTra
 						item.ImageIndex=h;
 						item.SubItems.Add(subItem1);
 						item.SubItems.Add(subItem2);
-						LV_ProgramList.Items.Add(item);
+						LV_Tracks.Items.Add(item);
 					}
 				}
-				LV_ProgramList.EndUpdate();
+				LV_Tracks.EndUpdate();
 				System.Windows.Forms.Cursor.Current = Cursors.Default;			
 			}
 
@@ -289,12 +289,12 @@ namespace QualeTra
 				if (result==1)
 				{
 					System.IO.File.Delete(SPath);
-					ReadProgramList();
+					ReadTrackList();
 				}
 			}
 		}
 
-		private void LV_ProgramList_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void LV_Tracks_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			// The storage card folder name is prefixed so an installation on the card is preferred
 			// over one in main memory.
@@ -346,7 +346,7 @@ namespace QualeTra
 			try
 			{
 				ListViewItem item;
-				item = LV_ProgramList.Items[LV_ProgramList.SelectedIndices[0]];
+				item = LV_Tracks.Items[LV_Tracks.SelectedIndices[0]];
 				SPath = item.SubItems[1].Text;
 				FileName = item.Text;
 
@@ -356,11 +356,11 @@ namespace QualeTra
 
 		private void mTrackInfo_Click(object sender, System.EventArgs e)
 		{
-			if (LV_ProgramList.SelectedIndices.Count>0)
+			if (LV_Tracks.SelectedIndices.Count>0)
 			{
 				MarshrutInfo fOpen1=new MarshrutInfo();
 				fOpen1.path=SPath;
-				fOpen1.MarshrutName=LV_ProgramList.Items[LV_ProgramList.SelectedIndices[0]].Text;
+				fOpen1.MarshrutName=LV_Tracks.Items[LV_Tracks.SelectedIndices[0]].Text;
 				if(fOpen1.ShowDialog()==DialogResult.Cancel)
 				{
 					fOpen1.Dispose();
@@ -411,7 +411,7 @@ namespace QualeTra
 			this.menuItem6 = new System.Windows.Forms.MenuItem();
 			this.mDelete = new System.Windows.Forms.MenuItem();
 			this.mExit = new System.Windows.Forms.MenuItem();
-			this.LV_ProgramList = new System.Windows.Forms.ListView();
+			this.LV_Tracks = new System.Windows.Forms.ListView();
 			this.chTracks = new System.Windows.Forms.ColumnHeader();
 			this.imageList1 = new System.Windows.Forms.ImageList();
 			this.SuspendLayout();
@@ -464,22 +464,22 @@ namespace QualeTra
 			this.mExit.Text = "Выход";
 			this.mExit.Click += new System.EventHandler(this.mExit_Click);
 			// 
-			// LV_ProgramList
+			// LV_Tracks
 			// 
-			this.LV_ProgramList.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
-			this.LV_ProgramList.Columns.Add(this.chTracks);
-			this.LV_ProgramList.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.LV_ProgramList.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Bold);
-			this.LV_ProgramList.FullRowSelect = true;
-			this.LV_ProgramList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
-			this.LV_ProgramList.LargeImageList = this.imageList1;
-			this.LV_ProgramList.Location = new System.Drawing.Point(0, 0);
-			this.LV_ProgramList.Name = "LV_ProgramList";
-			this.LV_ProgramList.SmallImageList = this.imageList1;
-			this.LV_ProgramList.Size = new System.Drawing.Size(240, 268);
-			this.LV_ProgramList.TabIndex = 0;
-			this.LV_ProgramList.View = System.Windows.Forms.View.Details;
-			this.LV_ProgramList.SelectedIndexChanged += new System.EventHandler(this.LV_ProgramList_SelectedIndexChanged);
+			this.LV_Tracks.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
+			this.LV_Tracks.Columns.Add(this.chTracks);
+			this.LV_Tracks.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.LV_Tracks.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Bold);
+			this.LV_Tracks.FullRowSelect = true;
+			this.LV_Tracks.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+			this.LV_Tracks.LargeImageList = this.imageList1;
+			this.LV_Tracks.Location = new System.Drawing.Point(0, 0);
+			this.LV_Tracks.Name = "LV_Tracks";
+			this.LV_Tracks.SmallImageList = this.imageList1;
+			this.LV_Tracks.Size = new System.Drawing.Size(240, 268);
+			this.LV_Tracks.TabIndex = 0;
+			this.LV_Tracks.View = System.Windows.Forms.View.Details;
+			this.LV_Tracks.SelectedIndexChanged += new System.EventHandler(this.LV_Tracks_SelectedIndexChanged);
 			// 
 			// chTracks
 			// 
@@ -500,7 +500,7 @@ namespace QualeTra
 			this.AutoScroll = true;
 			this.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
 			this.ClientSize = new System.Drawing.Size(240, 268);
-			this.Controls.Add(this.LV_ProgramList);
+			this.Controls.Add(this.LV_Tracks);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Menu = this.mainMenu1;
 			this.MinimizeBox = false;

@@ -24,7 +24,7 @@ namespace TorneNo
 		public string localepath;
 
 		private System.ComponentModel.IContainer components = null;
-		private System.Windows.Forms.ListView LV_ProgramList;
+		private System.Windows.Forms.ListView LV_Folders;
 		private System.Windows.Forms.ColumnHeader chPathTrack;
 		private System.Windows.Forms.ImageList imageList1;
 		private System.Windows.Forms.Panel panel2;
@@ -77,8 +77,8 @@ namespace TorneNo
 					}
 			}
 			path = PathTrack;
-			this.LV_ProgramList.Columns[0].Width = this.LV_ProgramList.Width - 10; 
-			this.LV_ProgramList.Height = this.Height - 30;
+			this.LV_Folders.Columns[0].Width = this.LV_Folders.Width - 10; 
+			this.LV_Folders.Height = this.Height - 30;
 			// A stored path of one character or less is replaced by the root separator, so
 			// browsing starts at "\".
 			if (PathTrack.Length > 1) {
@@ -88,7 +88,7 @@ namespace TorneNo
 				bs = Path.DirectorySeparatorChar.ToString();
 			}
 			path = bs;
-			ReadProgramList();
+			ReadFolderList();
 		}
 
 		private void Localization()
@@ -176,7 +176,7 @@ namespace TorneNo
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(fPathTrack));
-			this.LV_ProgramList = new System.Windows.Forms.ListView();
+			this.LV_Folders = new System.Windows.Forms.ListView();
 			this.chPathTrack = new System.Windows.Forms.ColumnHeader();
 			this.imageList1 = new System.Windows.Forms.ImageList();
 			this.panel2 = new System.Windows.Forms.Panel();
@@ -187,22 +187,22 @@ namespace TorneNo
 			this.panel2.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// LV_ProgramList
+			// LV_Folders
 			// 
-			this.LV_ProgramList.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
-			this.LV_ProgramList.Columns.Add(this.chPathTrack);
-			this.LV_ProgramList.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.LV_ProgramList.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
-			this.LV_ProgramList.ForeColor = System.Drawing.Color.Black;
-			this.LV_ProgramList.FullRowSelect = true;
-			this.LV_ProgramList.LargeImageList = this.imageList1;
-			this.LV_ProgramList.Location = new System.Drawing.Point(0, 0);
-			this.LV_ProgramList.Name = "LV_ProgramList";
-			this.LV_ProgramList.Size = new System.Drawing.Size(240, 268);
-			this.LV_ProgramList.SmallImageList = this.imageList1;
-			this.LV_ProgramList.TabIndex = 12;
-			this.LV_ProgramList.View = System.Windows.Forms.View.Details;
-			this.LV_ProgramList.ItemActivate += new System.EventHandler(this.LV_ProgramList_ItemActivate_1);
+			this.LV_Folders.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
+			this.LV_Folders.Columns.Add(this.chPathTrack);
+			this.LV_Folders.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.LV_Folders.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
+			this.LV_Folders.ForeColor = System.Drawing.Color.Black;
+			this.LV_Folders.FullRowSelect = true;
+			this.LV_Folders.LargeImageList = this.imageList1;
+			this.LV_Folders.Location = new System.Drawing.Point(0, 0);
+			this.LV_Folders.Name = "LV_Folders";
+			this.LV_Folders.Size = new System.Drawing.Size(240, 268);
+			this.LV_Folders.SmallImageList = this.imageList1;
+			this.LV_Folders.TabIndex = 12;
+			this.LV_Folders.View = System.Windows.Forms.View.Details;
+			this.LV_Folders.ItemActivate += new System.EventHandler(this.LV_Folders_ItemActivate);
 			// 
 			// chPathTrack
 			// 
@@ -220,7 +220,7 @@ namespace TorneNo
 			// 
 			this.panel2.BackColor = System.Drawing.Color.Gainsboro;
 			this.panel2.Controls.Add(this.PB_IconProg);
-			this.panel2.Controls.Add(this.LV_ProgramList);
+			this.panel2.Controls.Add(this.LV_Folders);
 			this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.panel2.Location = new System.Drawing.Point(0, 0);
 			this.panel2.Name = "panel2";
@@ -268,19 +268,19 @@ namespace TorneNo
 		}
 		#endregion
 
-		private void ReadProgramList()
+		private void ReadFolderList()
 		{
-			this.LV_ProgramList.Items.Clear();
+			this.LV_Folders.Items.Clear();
 			Cursor.Current = Cursors.WaitCursor;
-			LV_ProgramList.BeginUpdate();
-			LV_ProgramList.Items.Clear();
+			LV_Folders.BeginUpdate();
+			LV_Folders.Items.Clear();
 			// The ".." entry is added only below the root; at "\" there is nothing to go up to.
 			if (this.path.Length > 1)
 			{ 
 				ListViewItem lvi = new ListViewItem();
 				lvi.Text = ".."; 
 				lvi.ImageIndex = 0;
-				LV_ProgramList.Items.Add(lvi);
+				LV_Folders.Items.Add(lvi);
 			}
 			string[] dir; 
 			// If the current folder cannot be listed, for example because the card was removed,
@@ -301,18 +301,18 @@ namespace TorneNo
 				ListViewItem lvi = new ListViewItem();
 				lvi.Text = Path.GetFileName(d); 
 				lvi.ImageIndex = 0;
-				LV_ProgramList.Items.Add(lvi);
+				LV_Folders.Items.Add(lvi);
 			}
-			LV_ProgramList.EndUpdate();
+			LV_Folders.EndUpdate();
 			Cursor.Current = Cursors.Default;
 		}
 
-		private void LV_ProgramList_ItemActivate_1(object sender, System.EventArgs e)
+		private void LV_Folders_ItemActivate(object sender, System.EventArgs e)
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			// Activation is handled only with a selection present; index 0 of the selection is the
 			// tapped row.
-			ListViewItem lvi = this.LV_ProgramList.Items[this.LV_ProgramList.SelectedIndices[0]];
+			ListViewItem lvi = this.LV_Folders.Items[this.LV_Folders.SelectedIndices[0]];
 			bool folder = (lvi.ImageIndex == 0);
 			if (lvi.Text == "..")
 			{
@@ -320,14 +320,14 @@ namespace TorneNo
 				// everything after the previous one. Example: "\SD\a\b\" becomes "\SD\a\". Paths
 				// must therefore end in a separator, which entries added by the list always do.
 				path = path.Substring(0, ((path.Substring(0,path.Length-1)).LastIndexOfAny(new char[] {'\\', Path.DirectorySeparatorChar}))+1);
-				ReadProgramList();
+				ReadFolderList();
 			}
 			else
 			{
 				if (folder)
 				{
 				path = path + lvi.Text + Path.DirectorySeparatorChar;
-				ReadProgramList();
+				ReadFolderList();
 				}
 			}
 			Cursor.Current = Cursors.Default;

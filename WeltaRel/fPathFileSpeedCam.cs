@@ -18,7 +18,7 @@ namespace WeltaRel
 		private const string keyLocalDC = "HKEY_CURRENT_USER" + @"\" + subkeyHTC;
 		private System.Windows.Forms.MainMenu mainMenu2;
 		private System.Windows.Forms.MenuItem mExit;
-		private System.Windows.Forms.ListView LV_ProgramList;
+		private System.Windows.Forms.ListView LV_Files;
 		private System.Windows.Forms.ColumnHeader chPathFileSpeedCam;
 		private System.Windows.Forms.ImageList imageList1;
 		private System.Windows.Forms.Panel panel2;
@@ -36,7 +36,7 @@ namespace WeltaRel
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(fPathFileSpeedCam));
 			this.mainMenu2 = new System.Windows.Forms.MainMenu();
 			this.mExit = new System.Windows.Forms.MenuItem();
-			this.LV_ProgramList = new System.Windows.Forms.ListView();
+			this.LV_Files = new System.Windows.Forms.ListView();
 			this.chPathFileSpeedCam = new System.Windows.Forms.ColumnHeader();
 			this.imageList1 = new System.Windows.Forms.ImageList();
 			this.panel2 = new System.Windows.Forms.Panel();
@@ -47,21 +47,21 @@ namespace WeltaRel
 			// mExit
 			this.mExit.Text = "Выход";
 			this.mExit.Click += new System.EventHandler(this.mExit_Click);
-			// LV_ProgramList
-			this.LV_ProgramList.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
-			this.LV_ProgramList.Columns.Add(this.chPathFileSpeedCam);
-			this.LV_ProgramList.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.LV_ProgramList.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
-			this.LV_ProgramList.ForeColor = System.Drawing.Color.Black;
-			this.LV_ProgramList.FullRowSelect = true;
-			this.LV_ProgramList.LargeImageList = this.imageList1;
-			this.LV_ProgramList.Location = new System.Drawing.Point(0, 0);
-			this.LV_ProgramList.Name = "LV_ProgramList";
-			this.LV_ProgramList.Size = new System.Drawing.Size(240, 268);
-			this.LV_ProgramList.SmallImageList = this.imageList1;
-			this.LV_ProgramList.TabIndex = 12;
-			this.LV_ProgramList.View = System.Windows.Forms.View.Details;
-			this.LV_ProgramList.ItemActivate += new System.EventHandler(this.LV_ProgramList_ItemActivate_1);
+			// LV_Files
+			this.LV_Files.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
+			this.LV_Files.Columns.Add(this.chPathFileSpeedCam);
+			this.LV_Files.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.LV_Files.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
+			this.LV_Files.ForeColor = System.Drawing.Color.Black;
+			this.LV_Files.FullRowSelect = true;
+			this.LV_Files.LargeImageList = this.imageList1;
+			this.LV_Files.Location = new System.Drawing.Point(0, 0);
+			this.LV_Files.Name = "LV_Files";
+			this.LV_Files.Size = new System.Drawing.Size(240, 268);
+			this.LV_Files.SmallImageList = this.imageList1;
+			this.LV_Files.TabIndex = 12;
+			this.LV_Files.View = System.Windows.Forms.View.Details;
+			this.LV_Files.ItemActivate += new System.EventHandler(this.LV_Files_ItemActivate);
 			// chPathFileSpeedCam
 			this.chPathFileSpeedCam.Text = "Выбор файла";
 			this.chPathFileSpeedCam.Width = 213;
@@ -72,7 +72,7 @@ namespace WeltaRel
 			this.imageList1.Images.Add(((System.Drawing.Image)(resources.GetObject("resource1"))));
 			// panel2
 			this.panel2.BackColor = System.Drawing.Color.Gainsboro;
-			this.panel2.Controls.Add(this.LV_ProgramList);
+			this.panel2.Controls.Add(this.LV_Files);
 			this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.panel2.Location = new System.Drawing.Point(0, 0);
 			this.panel2.Name = "panel2";
@@ -107,7 +107,7 @@ namespace WeltaRel
 		private void fPathFileSpeedCam_Load(object sender, System.EventArgs e)
 		{
 			Localization();
-			ReadProgramList();
+			ReadFileList();
 		}
 
 		private void Localization()
@@ -191,11 +191,11 @@ namespace WeltaRel
 		}
 
 
-		private void ReadProgramList()
+		private void ReadFileList()
 		{
 			Cursor.Current = Cursors.WaitCursor;
-			LV_ProgramList.BeginUpdate();
-			LV_ProgramList.Items.Clear();
+			LV_Files.BeginUpdate();
+			LV_Files.Items.Clear();
 			// Index 0 (folder icon) and 1 (file icon) are the only images added at setup, so with
 			// two images this loop removes nothing.
 			for (int cnt = 2; cnt < imageList1.Images.Count; cnt++)
@@ -207,7 +207,7 @@ namespace WeltaRel
 			{
 				ListViewItem item = new ListViewItem("..");
 				item.ImageIndex = 0;
-				LV_ProgramList.Items.Add(item);
+				LV_Files.Items.Add(item);
 			}
 			string[] dirs = Directory.GetDirectories(path);
 			ArrayList arrLat = new ArrayList(dirs.Length);
@@ -220,7 +220,7 @@ namespace WeltaRel
 			{
 				ListViewItem item = new ListViewItem(Path.GetFileName(s));
 				item.ImageIndex = 0;
-				LV_ProgramList.Items.Add(item);
+				LV_Files.Items.Add(item);
 			}
 			// Add the files in that directory to the ListView.
 			string[] files = Directory.GetFiles(path);
@@ -239,23 +239,23 @@ namespace WeltaRel
 				{
 					ListViewItem item = new ListViewItem(Path.GetFileName(s));
 					item.ImageIndex = 1;
-					LV_ProgramList.Items.Add(item);
+					LV_Files.Items.Add(item);
 				}
 			}
-			LV_ProgramList.EndUpdate();
-			if (LV_ProgramList.Items.Count > 0)
+			LV_Files.EndUpdate();
+			if (LV_Files.Items.Count > 0)
 			{
-				LV_ProgramList.Items[0].Selected = true;
-				LV_ProgramList.Items[0].Focused = true;
+				LV_Files.Items[0].Selected = true;
+				LV_Files.Items[0].Focused = true;
 			}
 			Cursor.Current = Cursors.Default;
 		}
 
-		private void LV_ProgramList_ItemActivate_1(object sender, System.EventArgs e)
+		private void LV_Files_ItemActivate(object sender, System.EventArgs e)
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			// ItemActivate needs a selected item, so SelectedIndices[0] is expected to exist here.
-			ListViewItem item = LV_ProgramList.Items[LV_ProgramList.SelectedIndices[0]];
+			ListViewItem item = LV_Files.Items[LV_Files.SelectedIndices[0]];
 			// Image index 0 marks both folders and "..", so ".." is checked first.
 			bool isfolder = item.ImageIndex == 0;
 			if (item.Text == "..")
@@ -263,12 +263,12 @@ namespace WeltaRel
 				// Path always ends with a separator here; trimming that last char before
 				// LastIndexOfAny finds the parent's separator. Example: "\a\b\" becomes "\a\".
 				path = path.Substring(0, path.Substring(0, path.Length - 1).LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar }) + 1);
-				ReadProgramList();
+				ReadFileList();
 			}
 			else if (isfolder)
 			{
 				path += item.Text + Path.DirectorySeparatorChar;
-				ReadProgramList();
+				ReadFileList();
 			}
 			else
 			{

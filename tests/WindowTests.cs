@@ -187,12 +187,12 @@ namespace Tests
             string[] shown = null, inTrips = null;
             Action check = Phone.WhenShown<TorneNo.fPathTrack>(picker =>
             {
-                ListView folders = Phone.Field<ListView>(picker, "LV_ProgramList");
+                ListView folders = Phone.Field<ListView>(picker, "LV_Folders");
                 shown = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                 foreach (int row in new[] { 1, 0, 1 })
                 {
                     folders.Items[row].Selected = true;
-                    Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                    Phone.Click(picker, "LV_Folders_ItemActivate");
                 }
                 inTrips = folders.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                 Phone.Click(picker, "SaveArchiveMenu_Click");
@@ -255,13 +255,13 @@ namespace Tests
 
         private ListView List()
         {
-            return Phone.Field<ListView>(form, "LV_ProgramList");
+            return Phone.Field<ListView>(form, "LV_Tracks");
         }
 
         private void Select(string name)
         {
             List().Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
-            Phone.Click(form, "LV_ProgramList_SelectedIndexChanged");
+            Phone.Click(form, "LV_Tracks_SelectedIndexChanged");
         }
 
         [Fact]
@@ -321,8 +321,8 @@ namespace Tests
 
             QualeTra.fTracks google = new QualeTra.fTracks();
             google.Show();
-            Phone.Field<ListView>(google, "LV_ProgramList").Items[2].Selected = true;
-            Phone.Click(google, "LV_ProgramList_SelectedIndexChanged");
+            Phone.Field<ListView>(google, "LV_Tracks").Items[2].Selected = true;
+            Phone.Click(google, "LV_Tracks_SelectedIndexChanged");
             Phone.Click(google, "mOpenGoogle_Click");
             Assert.True(google.IsDisposed);
         }
@@ -366,14 +366,14 @@ namespace Tests
             TrackerRun.PlaceCameras();
             Action check = Phone.WhenShown<WeltaRel.fPathFileSpeedCam>(picker =>
             {
-                ListView files = Phone.Field<ListView>(picker, "LV_ProgramList");
+                ListView files = Phone.Field<ListView>(picker, "LV_Files");
                 pickerIcons = Phone.Field<ImageList>(picker, "imageList1").Images.Count;
                 string[] down = folder.Trim('/').Split('/');
                 foreach (string name in new[] { down[0], ".." }.Concat(down).Concat(new[] { "cams.txt" }))
                 {
                     files.SelectedItems.Clear();
                     files.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
-                    Phone.Click(picker, "LV_ProgramList_ItemActivate_1");
+                    Phone.Click(picker, "LV_Files_ItemActivate");
                 }
             });
             form = new WeltaRel.MainSCC();
