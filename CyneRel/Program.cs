@@ -217,28 +217,28 @@ namespace CyneRel
         /// <summary>
         /// Функция перевода градусов в радианы
         /// </summary>
-        /// <param name="aWall">
+        /// <param name="aAngle">
         /// входные градусы
         /// </param>
         /// <returns></returns>
-        public static double DegToRad (double aWall)
+        public static double DegToRad (double aAngle)
         {
             // Multiplies by PI / 180. For example, 180° gives PI.
-            double Result = (Math.PI * aWall) / 180;
+            double Result = (Math.PI * aAngle) / 180;
             return Result;
         }//Function DegToRad
 
         /// <summary>
         /// Функция перевода радианов в градусы
         /// </summary>
-        /// <param name="aWall">
+        /// <param name="aAngle">
         /// входные радианы
         /// </param>
         /// <returns></returns>
-        public static double RadToDeg(double aWall)
+        public static double RadToDeg(double aAngle)
         {
             // The constant is 180 / PI.
-            double Result = (57.29577951308232 * aWall);
+            double Result = (57.29577951308232 * aAngle);
             return Result;
         }//Function RadToDeg
 
@@ -555,7 +555,7 @@ namespace CyneRel
         private static void Localization()
         {
             string nameID = "";
-            int sourecSet = 0;
+            int sourceSet = 0;
 
             XmlTextReader reader;
             // A missing Locale value reads as an empty string, which takes the fallback branch.
@@ -623,7 +623,7 @@ namespace CyneRel
 
                     if (reader.Name.Equals("source"))
                     {
-                        sourecSet = 1;
+                        sourceSet = 1;
                     }
                 }
                 // считывание текста
@@ -631,7 +631,7 @@ namespace CyneRel
                 {
                     // The first text after a source element is assigned to the id of the most
                     // recent trans-unit. Unknown ids are read and dropped.
-                    if (sourecSet == 1)
+                    if (sourceSet == 1)
                     {
                         //Date
                         if (nameID.Equals("SubjectDate"))
@@ -668,7 +668,7 @@ namespace CyneRel
                         {
                             SbAS = reader.Value.ToString();
                         }
-                        sourecSet = 0;
+                        sourceSet = 0;
                     }
                 }
             }
@@ -709,7 +709,7 @@ namespace CyneRel
             //выключаем подсветку
             DisableBacklight();
 
-            RunAndCrush();
+            RunAndSwitchOff();
         }
 
         /// <summary>
@@ -735,7 +735,7 @@ namespace CyneRel
         /// <summary>
         /// Запуск и выключение программы
         /// </summary>
-        private static void RunAndCrush()
+        private static void RunAndSwitchOff()
         {
             // Both values are read once here. BL_GPS_On is re-read every tick; the SMS switch is
             // not.
@@ -1310,14 +1310,14 @@ namespace CyneRel
         private static void UpdateData()
         {
             // ПЕРЕМЕННЫЕ
-            string pathM; //пат
+            string formatTrack;
             //формирование строки маршрута на разных языках
             if (gps.Opened)
             {
                 try
                 {
                     //Формат данных маршрута
-                    pathM = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
+                    formatTrack = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
                     string strBuildInfo = "";
                     string smLat = "";
                     string smLon = "";
@@ -1649,7 +1649,7 @@ namespace CyneRel
                                             // "0" means GPX; any other value means KML. WriteTrack
                                             // reads the same key, so changing it mid-route mixes
                                             // formats in one file.
-                                            if (pathM.Equals("0"))
+                                            if (formatTrack.Equals("0"))
                                             {
                                                 // Coordinates use the current culture here; the
                                                 // commas are turned into dots only when the file is
@@ -1708,8 +1708,8 @@ namespace CyneRel
                 if (StringMarshrut.Length > 0)
                 {
                     //Формат данных маршрута
-                    string pathM = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
-                    string pathM2 = "";
+                    string formatTrack = Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
+                    string pathTrack = "";
                     Den = DateTime.Now.Day.ToString();
                     if (Den.Length < 2)
                     {
@@ -1744,60 +1744,60 @@ namespace CyneRel
                         // An empty path falls back to \ManilaTracks and persists it. A user-set
                         // path is used as given and is not created if missing.
                         Microsoft.Win32.Registry.SetValue(keyLocalDC, "BL_GPS_PathTrack", "\\ManilaTracks");
-                        pathM2 = "\\ManilaTracks";
-                        if (!Directory.Exists(pathM2))
+                        pathTrack = "\\ManilaTracks";
+                        if (!Directory.Exists(pathTrack))
                         {
-                            Directory.CreateDirectory(pathM2);
+                            Directory.CreateDirectory(pathTrack);
                         }
                     }
                     else
                     {
-                        pathM2 = txt;
+                        pathTrack = txt;
                     }
                     // A trailing backslash is added so the file name joins correctly.
-                    if (!pathM2.EndsWith("\\"))
+                    if (!pathTrack.EndsWith("\\"))
                     {
-                        pathM2 = pathM2 + "\\";
+                        pathTrack = pathTrack + "\\";
                     }
                     // Y_ marks GPX output and G_ marks KML output in the file name.
-                    string PythWritePost = "";
-                    string strPth = "BL_";
+                    string fileTrack = "";
+                    string prefixTrack = "BL_";
 
-                    if (pathM == "0")
+                    if (formatTrack == "0")
                     {
-                        strPth = strPth + "Y_";
+                        prefixTrack = prefixTrack + "Y_";
                     }
                     else
                     {
-                        strPth = strPth + "G_";
+                        prefixTrack = prefixTrack + "G_";
                     }
 
                     //путь к записываемому файлу
-                    if (pathM == "0")
+                    if (formatTrack == "0")
                     {
                         // The file name follows the pattern BL_Y_yyyyMMdd_HHmmss.gpx, or
                         // BL_G_..._.kml. It uses the time of writing, not the route start.
-                        PythWritePost = pathM2 + strPth + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy + ".gpx";
+                        fileTrack = pathTrack + prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy + ".gpx";
                     }
                     else
                     {
-                        PythWritePost = pathM2 + strPth + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy + ".kml";
+                        fileTrack = pathTrack + prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy + ".kml";
                     }
 
                     string headTrack = "";
                     // The file name without its extension doubles as the GPX track name.
-                    headTrack = strPth + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy;
+                    headTrack = prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy;
 
                     try
                     {
                     //Получаем доступ к файлу и записываем в него
                     //Если файл не получается создать - инициируем исключение
-                    FileStream fileStr = new FileStream(@PythWritePost, FileMode.Append, FileAccess.Write, FileShare.Write);
+                    FileStream fileStr = new FileStream(fileTrack, FileMode.Append, FileAccess.Write, FileShare.Write);
                     fileStr.Close();
                     // Открываем файл для записи в него
-                    using (StreamWriter tw = new StreamWriter(@PythWritePost, true, Encoding.ASCII))
+                    using (StreamWriter tw = new StreamWriter(fileTrack, true, Encoding.ASCII))
                     {
-                    if (pathM == "0")
+                    if (formatTrack == "0")
                     {
                         tw.WriteLine("<?xml version=\"1.0\"?>");
                         // The header and namespace are fixed GPX 1.0; the speed and course

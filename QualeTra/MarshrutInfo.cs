@@ -565,20 +565,20 @@ namespace QualeTra
 //Вход:   угол (град)
 //Выход:  угол (рад)
 //-------------------------------------------------------------------
-        public static double DegToRad(double aWall)
+        public static double DegToRad(double aAngle)
         {
             double  wRez;
-            wRez = Math.PI*aWall/180.0;
+            wRez = Math.PI*aAngle/180.0;
             return wRez;
         }
 //-------------------------------------------------------------------
 //регуляторПереводПеременнойРадВГрадусы угла(рад) в угол (град)
 //Внешняя функция.
 //-------------------------------------------------------------------
-        public static double RadToDeg(double aWall)
+        public static double RadToDeg(double aAngle)
         {
             double  wRez;
-            wRez = 180.0*aWall/Math.PI;
+            wRez = 180.0*aAngle/Math.PI;
             return wRez;
         }
         //-----------------
