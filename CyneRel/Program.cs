@@ -636,37 +636,37 @@ namespace CyneRel
                         //Date
                         if (nameID.Equals("SubjectDate"))
                         {
-                            SbDate = reader.Value.ToString();
+                            SbDate = reader.Value;
                         }
                         else
                         //Time
                         if (nameID.Equals("SubjectTime"))
                         {
-                            SbTime = reader.Value.ToString();
+                            SbTime = reader.Value;
                         }
                         else
                         //Lat
                         if (nameID.Equals("SubjectLatitude"))
                         {
-                            SbLat = reader.Value.ToString();
+                            SbLat = reader.Value;
                         }
                         else
                         //Lon
                         if (nameID.Equals("SubjectLongitude"))
                         {
-                            SbLon = reader.Value.ToString();
+                            SbLon = reader.Value;
                         }
                         else
                         //HS
                         if (nameID.Equals("SubjectHandSend"))
                         {
-                            SbHS = reader.Value.ToString();
+                            SbHS = reader.Value;
                         }
                         else
                         //AS
                         if (nameID.Equals("SubjectAutoSend"))
                         {
-                            SbAS = reader.Value.ToString();
+                            SbAS = reader.Value;
                         }
                         sourceSet = 0;
                     }

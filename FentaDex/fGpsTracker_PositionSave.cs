@@ -175,43 +175,43 @@ namespace FentaDex
                         {
                             if (CurrentElText.Equals("fAddPoints"))
                             {
-                                this.Text = reader.Value.ToString();
+                                this.Text = reader.Value;
                             }
                             else
                             {
                                 if (CurrentElText.Equals("lbNamePoint"))
                                 {
-                                    this.lbNamePoint.Text = reader.Value.ToString();
+                                    this.lbNamePoint.Text = reader.Value;
                                 }
                                 else
                                 {
                                     if (CurrentElText.Equals("tbNamePoint"))
                                     {
-                                        this.tbNamePoint.Text = reader.Value.ToString();
+                                        this.tbNamePoint.Text = reader.Value;
                                     }
                                     else
                                     {
                                         if (CurrentElText.Equals("mExit"))
                                         {
-                                            mExit.Text = reader.Value.ToString();
+                                            mExit.Text = reader.Value;
                                         }
                                         else
                                         {
                                             if (CurrentElText.Equals("mSave"))
                                             {
-                                                mSave.Text = reader.Value.ToString();
+                                                mSave.Text = reader.Value;
                                             }
                                             else
                                             {
                                                 if (CurrentElText.Equals("lbLatitude"))
                                                 {
-                                                    this.lbLatitude.Text = reader.Value.ToString();
+                                                    this.lbLatitude.Text = reader.Value;
                                                 }
                                                 else
                                                 {
                                                     if (CurrentElText.Equals("lbLongitude"))
                                                     {
-                                                        this.lbLongitude.Text = reader.Value.ToString();
+                                                        this.lbLongitude.Text = reader.Value;
                                                     }
                                                 }
                                             }

@@ -229,92 +229,92 @@ namespace QualeTra
                     {
                         if (source.Equals("MarshrutInfo"))
                         {
-                            this.Text = Locreader.Value.ToString();
+                            this.Text = Locreader.Value;
                         }
                         else if (source.Equals("lbMarshrut"))
                         {
-                            lbMarshrut.Text = Locreader.Value.ToString();
+                            lbMarshrut.Text = Locreader.Value;
                             // The str* prefixes get a trailing space because Load joins them
                             // straight to the values. Localization must run before ReadMarshrut
                             // and the label updates, or the built-in Russian defaults would be
                             // used.
-                            strMarshrut = Locreader.Value.ToString() + " ";
+                            strMarshrut = Locreader.Value + " ";
                         }
                         else if (source.Equals("lbRasstoyanie"))
                         {
-                            lbRasstoyanie.Text = Locreader.Value.ToString();
-                            strRasstoyanie = Locreader.Value.ToString() + " ";
+                            lbRasstoyanie.Text = Locreader.Value;
+                            strRasstoyanie = Locreader.Value + " ";
                         }
                         else if (source.Equals("mExit"))
                         {
-                            this.mExit.Text = Locreader.Value.ToString();
+                            this.mExit.Text = Locreader.Value;
                         }
                         else if (source.Equals("lbSpeedMax"))
                         {
-                            lbSpeedMax.Text = Locreader.Value.ToString();
-                            strSpeedMax = Locreader.Value.ToString() + " ";
+                            lbSpeedMax.Text = Locreader.Value;
+                            strSpeedMax = Locreader.Value + " ";
                         }
                         else if (source.Equals("lbSpeedSr"))
                         {
-                            lbSpeedSr.Text = Locreader.Value.ToString();
-                            strSpeedSr = Locreader.Value.ToString() + " ";
+                            lbSpeedSr.Text = Locreader.Value;
+                            strSpeedSr = Locreader.Value + " ";
                         }
                         else if (source.Equals("lbTime"))
                         {
-                            lbTime.Text = Locreader.Value.ToString();
-                            strTime = Locreader.Value.ToString() + " ";
+                            lbTime.Text = Locreader.Value;
+                            strTime = Locreader.Value + " ";
                         }
                         else if (source.Equals("chData"))
                         {
-                            chData.Text = Locreader.Value.ToString();
+                            chData.Text = Locreader.Value;
                         }
                         else if (source.Equals("chTime"))
                         {
-                            chTime.Text = Locreader.Value.ToString();
+                            chTime.Text = Locreader.Value;
                         }
                         else if (source.Equals("chShirota"))
                         {
-                            chShirota.Text = Locreader.Value.ToString();
+                            chShirota.Text = Locreader.Value;
                         }
                         else if (source.Equals("chDolgota"))
                         {
-                            chDolgota.Text = Locreader.Value.ToString();
+                            chDolgota.Text = Locreader.Value;
                         }
                         else if (source.Equals("chCourse"))
                         {
-                            chCourse.Text = Locreader.Value.ToString();
+                            chCourse.Text = Locreader.Value;
                         }
                         else if (source.Equals("chSpeed"))
                         {
-                            chSpeed.Text = Locreader.Value.ToString();
+                            chSpeed.Text = Locreader.Value;
                         }
                         else if (source.Equals("chAltitude"))
                         {
-                            chAltitude.Text = Locreader.Value.ToString();
+                            chAltitude.Text = Locreader.Value;
                         }
                         else if (source.Equals("chRasstoyanie"))
                         {
-                            chRasstoyanie.Text = Locreader.Value.ToString();
+                            chRasstoyanie.Text = Locreader.Value;
                         }
                         else if (source.Equals("chDay1"))
                         {
-                            chDay1 = Locreader.Value.ToString();
+                            chDay1 = Locreader.Value;
                         }
                         else if (source.Equals("chDay2"))
                         {
-                            chDay2 = Locreader.Value.ToString();
+                            chDay2 = Locreader.Value;
                         }
                         else if (source.Equals("chDays"))
                         {
-                            chDays = Locreader.Value.ToString();
+                            chDays = Locreader.Value;
                         }
                         else if (source.Equals("chKmCh"))
                         {
-                            chKmCh = Locreader.Value.ToString();
+                            chKmCh = Locreader.Value;
                         }
                         else if (source.Equals("chKm"))
                         {
-                            chKm = Locreader.Value.ToString();
+                            chKm = Locreader.Value;
                         }
                     }
                     lc = 0;
@@ -418,7 +418,7 @@ namespace QualeTra
                                  if (i == 1)
                                  {
                                      //------------высота-----------
-                                     txtAltetude  = reader.Value.ToString();
+                                     txtAltetude  = reader.Value;
                                      txtAltetude = txtAltetude.Replace(".",delim);
                                      txtAltetude = txtAltetude.Replace(",",delim);
                                      txtAltetude = Math.Round(Convert.ToDouble(txtAltetude), 1).ToString();
@@ -431,7 +431,7 @@ namespace QualeTra
                                  if (i == 2)
                                  {
                                      //------------------дата---------------
-                                     txt = reader.Value.ToString();
+                                     txt = reader.Value;
                                      //1    2    3    4    5    6    7    8    9    0   
                                      //2007-12-20T11:58:25Z
                                      txtTime = txt.Substring(txt.IndexOf("T")+1,8);
@@ -460,7 +460,7 @@ namespace QualeTra
                                  if (i == 3)
                                  {
                                      //---------------скорость
-                                     txtSpeed = reader.Value.ToString();
+                                     txtSpeed = reader.Value;
                                      txtSpeed = txtSpeed.Replace(".",delim);
                                      txtSpeed = txtSpeed.Replace(",",delim);
                                      // The file speed is taken as metres per second and turned
@@ -478,7 +478,7 @@ namespace QualeTra
                                  if (i == 4)
                                  {
                                      //---------------курс
-                                     txtCourse = reader.Value.ToString();
+                                     txtCourse = reader.Value;
                                      txtCourse = txtCourse.Replace(".",delim);
                                      txtCourse = txtCourse.Replace(",",delim);
                                      // The course is shown with one decimal and a degree sign. It

@@ -142,35 +142,35 @@ namespace QualeTra
 					{
 						if (id.Equals("fTracks"))
 						{
-							this.Text=reader.Value.ToString();
+							this.Text=reader.Value;
 						}
 						else if (id.Equals("chTracks"))
 						{
-							chTracks.Text=reader.Value.ToString();
+							chTracks.Text=reader.Value;
 						}
 						else if (id.Equals("mExit"))
 						{
-							mExit.Text=reader.Value.ToString();
+							mExit.Text=reader.Value;
 						}
 						else if (id.Equals("mMenu"))
 						{
-							mMenu.Text=reader.Value.ToString();
+							mMenu.Text=reader.Value;
 						}
 						else if (id.Equals("mDelete"))
 						{	
-							mDelete.Text=reader.Value.ToString();
+							mDelete.Text=reader.Value;
 						}
 						else if (id.Equals("mTrackInfo"))
 						{
-							mTrackInfo.Text=reader.Value.ToString();
+							mTrackInfo.Text=reader.Value;
 						}
 						else if (id.Equals("mOpenYandex"))
 						{
-							mOpenYandex.Text=reader.Value.ToString();
+							mOpenYandex.Text=reader.Value;
 						}
 						else if (id.Equals("mOpenGoogle"))
 						{
-							mOpenGoogle.Text=reader.Value.ToString();
+							mOpenGoogle.Text=reader.Value;
 						}
 					}
 					len=0;

@@ -948,135 +948,135 @@ namespace TorneNo
                     {
                         if (id.Equals("fGPSSettings"))
                         {
-                            this.Text = xmlReaderF.Value.ToString();
+                            this.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbDiscretnostEfemerid"))
                         {
-                            lbDiscretnostEfemerid.Text = xmlReaderF.Value.ToString();
+                            lbDiscretnostEfemerid.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("mExit"))
                         {
-                            mExit.Text = xmlReaderF.Value.ToString();
+                            mExit.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbDiscretnostTreka"))
                         {
-                            lbDiscretnostTreka.Text = xmlReaderF.Value.ToString();
+                            lbDiscretnostTreka.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbRezgimTreca"))
                         {
-                            lbRezgimTreca.Text = xmlReaderF.Value.ToString();
+                            lbRezgimTreca.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbGPSLogAuto"))
                         {
-                            rbGPSLogAuto.Text = xmlReaderF.Value.ToString();
+                            rbGPSLogAuto.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbGPSLogHand"))
                         {
-                            rbGPSLogHand.Text = xmlReaderF.Value.ToString();
+                            rbGPSLogHand.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("mSave"))
                         {
-                            mSave.Text = xmlReaderF.Value.ToString();
+                            mSave.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbPoluchatelSMS"))
                         {
-                            lbPoluchatelSMS.Text = xmlReaderF.Value.ToString();
+                            lbPoluchatelSMS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbSMSName"))
                         {
-                            lbSMSName.Text = xmlReaderF.Value.ToString();
+                            lbSMSName.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbSMSNumber"))
                         {
-                            lbSMSNumber.Text = xmlReaderF.Value.ToString();
+                            lbSMSNumber.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbOtpravitelSMS"))
                         {
-                            lbOtpravitelSMS.Text = xmlReaderF.Value.ToString();
+                            lbOtpravitelSMS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tbRecipients"))
                         {
-                            tbRecipients.Text = xmlReaderF.Value.ToString();
+                            tbRecipients.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbDiscretnostSMS"))
                         {
-                            lbDiscretnostSMS.Text = xmlReaderF.Value.ToString();
+                            lbDiscretnostSMS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbRezgimSMS"))
                         {
-                            lbRezgimSMS.Text = xmlReaderF.Value.ToString();
+                            lbRezgimSMS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbSMSAuto"))
                         {
-                            rbSMSAuto.Text = xmlReaderF.Value.ToString();
+                            rbSMSAuto.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbSMSHand"))
                         {
-                            rbSMSHand.Text = xmlReaderF.Value.ToString();
+                            rbSMSHand.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbMaxSpeed"))
                         {
-                            lbMaxSpeed.Text = xmlReaderF.Value.ToString();
+                            lbMaxSpeed.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbSkin"))
                         {
-                            lbSkin.Text = xmlReaderF.Value.ToString();
+                            lbSkin.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbSkinBlack"))
                         {
-                            rbSkinBlack.Text = xmlReaderF.Value.ToString();
+                            rbSkinBlack.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbSkinWhite"))
                         {
-                            rbSkinWhite.Text = xmlReaderF.Value.ToString();
+                            rbSkinWhite.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tpGPS"))
                         {
-                            tpGPS.Text = xmlReaderF.Value.ToString();
+                            tpGPS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tpSMS"))
                         {
-                            tpSMS.Text = xmlReaderF.Value.ToString();
+                            tpSMS.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tpControlSpeed"))
                         {
-                            tpControlSpeed.Text = xmlReaderF.Value.ToString();
+                            tpControlSpeed.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tpSkin"))
                         {
-                            tpSkin.Text = xmlReaderF.Value.ToString();
+                            tpSkin.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("tpLang"))
                         {
-                            tpLang.Text = xmlReaderF.Value.ToString();
+                            tpLang.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbLangTitle"))
                         {
-                            lbLangTitle.Text = xmlReaderF.Value.ToString();
+                            lbLangTitle.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbLocaleManila"))
                         {
-                            lbLocaleManila.Text = xmlReaderF.Value.ToString();
+                            lbLocaleManila.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbPathTrack"))
                         {
-                            lbPathTrack.Text = xmlReaderF.Value.ToString();
+                            lbPathTrack.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbFormatTrack"))
                         {
-                            lbFormatTrack.Text = xmlReaderF.Value.ToString();
+                            lbFormatTrack.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbGPS_YandexMaps"))
                         {
-                            rbGPS_YandexMaps.Text = xmlReaderF.Value.ToString();
+                            rbGPS_YandexMaps.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("rbGPS_GoogleMaps"))
                         {
-                            rbGPS_GoogleMaps.Text = xmlReaderF.Value.ToString();
+                            rbGPS_GoogleMaps.Text = xmlReaderF.Value;
                         }
                         else if (id.Equals("lbDalnostSppedCam"))
                         {
-                            lbDalnostSppedCam.Text = xmlReaderF.Value.ToString();
+                            lbDalnostSppedCam.Text = xmlReaderF.Value;
                         }
 
                     }

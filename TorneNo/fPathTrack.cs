@@ -148,16 +148,16 @@ namespace TorneNo
 				if (reader2.NodeType == XmlNodeType.Text)	
 				{	
 					if ( ss == 1) {	
-						if (name.Equals("fPathTrack")) {this.Text = reader2.Value.ToString();}	
+						if (name.Equals("fPathTrack")) {this.Text = reader2.Value;}	
 						else	
 						{	
-							if (name.Equals("chPathTrack")) {this.chPathTrack.Text = reader2.Value.ToString();}	
+							if (name.Equals("chPathTrack")) {this.chPathTrack.Text = reader2.Value;}	
 							else	
 							{
-								if (name.Equals("mSavePathTrack")) {this.mSave.Text = reader2.Value.ToString();}	
+								if (name.Equals("mSavePathTrack")) {this.mSave.Text = reader2.Value;}	
 								else
 								{ 
-									if (name.Equals("mExitPathTrack")) {this.ExitSaveArchiveMenu.Text = reader2.Value.ToString();}	
+									if (name.Equals("mExitPathTrack")) {this.ExitSaveArchiveMenu.Text = reader2.Value;}	
 								}
 							}
 						}			

@@ -422,27 +422,27 @@ namespace WeltaRel
                     {
                         if (TransId.Equals("MainSCC"))
                         {
-                            this.Text = reader.Value.ToString();
+                            this.Text = reader.Value;
                         }
                         else if (TransId.Equals("lbPathFileSpeedCam"))
                         {
-                            lbPathFileSpeedCam.Text = reader.Value.ToString();
+                            lbPathFileSpeedCam.Text = reader.Value;
                         }
                         else if (TransId.Equals("mExit"))
                         {
-                            mExit.Text = reader.Value.ToString();
+                            mExit.Text = reader.Value;
                         }
                         else if (TransId.Equals("lbFileFields"))
                         {
-                            lbFileFields.Text = reader.Value.ToString();
+                            lbFileFields.Text = reader.Value;
                         }
                         else if (TransId.Equals("CH_Base"))
                         {
-                            CH_Base.Text = reader.Value.ToString();
+                            CH_Base.Text = reader.Value;
                         }
                         else if (TransId.Equals("CH_File"))
                         {
-                            CH_File.Text = reader.Value.ToString();
+                            CH_File.Text = reader.Value;
                         }
                         TransUnit = 0;
                     }

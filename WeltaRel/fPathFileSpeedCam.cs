@@ -181,9 +181,9 @@ namespace WeltaRel
 				// so later text nodes under the same unit are ignored.
 				if ((reader.NodeType == XmlNodeType.Text) & (read==1))
 				{
-					if(id0.Equals("fPathFileSpeedCam"))	{this.Text=reader.Value.ToString();}
-					else if(id0.Equals("chPathFileSpeedCam"))	{chPathFileSpeedCam.Text=reader.Value.ToString();}
-					else if(id0.Equals("mExit"))			{mExit.Text=reader.Value.ToString();}
+					if(id0.Equals("fPathFileSpeedCam"))	{this.Text=reader.Value;}
+					else if(id0.Equals("chPathFileSpeedCam"))	{chPathFileSpeedCam.Text=reader.Value;}
+					else if(id0.Equals("mExit"))			{mExit.Text=reader.Value;}
 					read=0;
 				}
 			}	
