@@ -109,13 +109,13 @@ namespace FentaDex
                 locale = Registry.GetValue(keyLocalDC, "Locale", "").ToString();
                 localepath = "";
                 XmlTextReader reader;
-                string path = @"\windows\311650cc_manila";
+                string pathLangList = @"\windows\311650cc_manila";
                 string CurrentElAtr;
-                if (File.Exists(path))
+                if (File.Exists(pathLangList))
                 {
                     if (locale.Length > 0)
                     {
-                        reader = new XmlTextReader(path);
+                        reader = new XmlTextReader(pathLangList);
                         while (reader.Read())
                         {
                             if (reader.NodeType == XmlNodeType.Element)

@@ -157,15 +157,15 @@ namespace QualeTra
             locale = Convert.ToString(Registry.GetValue(keyLocalDC, "Locale", ""));
             localepath = "";
             //----Определение пути к локализации---
-            string locpath = @"\windows\311650cc_manila";
+            string pathLangList = @"\windows\311650cc_manila";
             // The index file maps a locale id to a language file. Ids and the locale are both
             // matched in lower case. When there is no index, no locale, or no match, the English
             // file is used and "en-us" is written back to the registry.
-            if (File.Exists(locpath))
+            if (File.Exists(pathLangList))
             {
                 if (locale.Length > 0)
                 {
-                    XmlTextReader reader = new XmlTextReader(locpath);
+                    XmlTextReader reader = new XmlTextReader(pathLangList);
                     while (reader.Read())
                     {
                         if (reader.NodeType == XmlNodeType.Element)

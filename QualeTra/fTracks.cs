@@ -76,12 +76,12 @@ namespace QualeTra
 
 			locale = Convert.ToString(Microsoft.Win32.Registry.GetValue(keyLocalDC, "Locale", ""));
 			localepath = "";	
-			string path1 = @"\windows\311650cc_manila";
-			if (File.Exists(path1) == true)
+			string pathLangList = @"\windows\311650cc_manila";
+			if (File.Exists(pathLangList) == true)
 			{
 				if (locale.Length>0)
 				{
-					XmlTextReader reader1 = new XmlTextReader(path1);
+					XmlTextReader reader1 = new XmlTextReader(pathLangList);
 					while(reader1.Read())
 					{ 
 						if ((reader1.NodeType == XmlNodeType.Element) && (reader1.Name.Equals("trans-unit")))

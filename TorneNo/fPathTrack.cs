@@ -103,12 +103,12 @@ namespace TorneNo
 				// "en-us".
 				locale = Registry.GetValue(keyLocalDC, "Locale", "").ToString();
 				localepath = ""; 
-				string sfn = "\\windows\\311650cc_manila";
-				if (File.Exists(sfn))
+				string pathLangList = "\\windows\\311650cc_manila";
+				if (File.Exists(pathLangList))
 				{
 					if (locale.Length > 0 )
 					{ 
-						XmlTextReader reader = new XmlTextReader(sfn);	
+						XmlTextReader reader = new XmlTextReader(pathLangList);	
 						reader.XmlResolver = null;
 						while (reader.Read())	
 						{	

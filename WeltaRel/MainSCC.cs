@@ -20,7 +20,7 @@ namespace WeltaRel
         private System.Windows.Forms.MenuItem mExit;
         private System.Windows.Forms.Panel panel9;
         private System.Windows.Forms.PictureBox pbSearch;
-        private System.Windows.Forms.TextBox tbPathTrack;
+        private System.Windows.Forms.TextBox tbPathFileSpeedCam;
         private System.Windows.Forms.Label lbPathFileSpeedCam;
         private System.Windows.Forms.Label lbFileFields;
         private System.Windows.Forms.Panel panel1;
@@ -68,7 +68,7 @@ namespace WeltaRel
             this.mExit = new System.Windows.Forms.MenuItem();
             this.panel9 = new System.Windows.Forms.Panel();
             this.pbSearch = new System.Windows.Forms.PictureBox();
-            this.tbPathTrack = new System.Windows.Forms.TextBox();
+            this.tbPathFileSpeedCam = new System.Windows.Forms.TextBox();
             this.lbPathFileSpeedCam = new System.Windows.Forms.Label();
             this.lbFileFields = new System.Windows.Forms.Label();
             this.panel1 = new System.Windows.Forms.Panel();
@@ -102,7 +102,7 @@ namespace WeltaRel
             // 
             this.panel9.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
             this.panel9.Controls.Add(this.pbSearch);
-            this.panel9.Controls.Add(this.tbPathTrack);
+            this.panel9.Controls.Add(this.tbPathFileSpeedCam);
             this.panel9.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel9.Location = new System.Drawing.Point(0, 14);
             this.panel9.Name = "panel9";
@@ -117,14 +117,14 @@ namespace WeltaRel
             this.pbSearch.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.pbSearch.Click += new System.EventHandler(this.pbSearch_Click);
             // 
-            // tbPathTrack
+            // tbPathFileSpeedCam
             // 
-            this.tbPathTrack.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
-            this.tbPathTrack.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(64)), ((System.Byte)(64)), ((System.Byte)(64)));
-            this.tbPathTrack.Location = new System.Drawing.Point(3, 3);
-            this.tbPathTrack.Name = "tbPathTrack";
-            this.tbPathTrack.Size = new System.Drawing.Size(234, 21);
-            this.tbPathTrack.TabIndex = 0;
+            this.tbPathFileSpeedCam.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(224)), ((System.Byte)(224)), ((System.Byte)(224)));
+            this.tbPathFileSpeedCam.ForeColor = System.Drawing.Color.FromArgb(((System.Byte)(64)), ((System.Byte)(64)), ((System.Byte)(64)));
+            this.tbPathFileSpeedCam.Location = new System.Drawing.Point(3, 3);
+            this.tbPathFileSpeedCam.Name = "tbPathFileSpeedCam";
+            this.tbPathFileSpeedCam.Size = new System.Drawing.Size(234, 21);
+            this.tbPathFileSpeedCam.TabIndex = 0;
             // 
             // lbPathFileSpeedCam
             // 
@@ -464,13 +464,13 @@ namespace WeltaRel
             }
             else
             {
-                tbPathTrack.Text = fFileSpeedCam.path;
+                tbPathFileSpeedCam.Text = fFileSpeedCam.path;
                 fFileSpeedCam.Dispose();
             }
             // Получение заголовков файла
-            if (tbPathTrack.Text.Length > 0)
+            if (tbPathFileSpeedCam.Text.Length > 0)
             {
-                using (StreamReader sr = new StreamReader(tbPathTrack.Text))
+                using (StreamReader sr = new StreamReader(tbPathFileSpeedCam.Text))
                 {
                     // Only the first line is read; it is taken as the header row.
                     while ((line = sr.ReadLine()) != null)
@@ -629,9 +629,9 @@ namespace WeltaRel
                     sqlite_datareader.Close();
                     // Определение количества строк файла
                     pbCount.Maximum = 0;
-                    if (tbPathTrack.Text.Length > 0)
+                    if (tbPathFileSpeedCam.Text.Length > 0)
                     {
-                        using (StreamReader sr = new StreamReader(tbPathTrack.Text))
+                        using (StreamReader sr = new StreamReader(tbPathFileSpeedCam.Text))
                         {
                             while ((line = sr.ReadLine()) != null)
                             {
@@ -646,9 +646,9 @@ namespace WeltaRel
                     string[] replaceType;
                     string iX, iY, iSPEED, iTYPE, iDIRTYPE, iDIRECTION;
                     string iREQ;
-                    if (tbPathTrack.Text.Length > 0)
+                    if (tbPathFileSpeedCam.Text.Length > 0)
                     {
-                        using (StreamReader sr = new StreamReader(tbPathTrack.Text))
+                        using (StreamReader sr = new StreamReader(tbPathFileSpeedCam.Text))
                         {
                             while ((line = sr.ReadLine()) != null)
                             {

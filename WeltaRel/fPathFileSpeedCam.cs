@@ -119,10 +119,10 @@ namespace WeltaRel
 			try	{
 				locale=Registry.GetValue(keyLocalDC, "Locale", "").ToString();
 				localepath="";
-				string strSpravochnikStations = "\\windows\\311650cc_manila";
-				if(File.Exists(strSpravochnikStations))	{
+				string pathLangList = "\\windows\\311650cc_manila";
+				if(File.Exists(pathLangList))	{
 					if(locale.Length>0)	{
-						reader=new XmlTextReader(strSpravochnikStations);
+						reader=new XmlTextReader(pathLangList);
 						reader.XmlResolver = null;
 						while (reader.Read())	{
 							if (reader.NodeType == XmlNodeType.Element)		{
@@ -210,13 +210,13 @@ namespace WeltaRel
 				LV_Files.Items.Add(item);
 			}
 			string[] dirs = Directory.GetDirectories(path);
-			ArrayList arrLat = new ArrayList(dirs.Length);
+			ArrayList arrPaths = new ArrayList(dirs.Length);
 			for (int cnt = 0; cnt < dirs.Length; cnt++)
 			{
-				arrLat.Add(dirs[cnt]);
+				arrPaths.Add(dirs[cnt]);
 			}
-			arrLat.Sort();
-			foreach (string s in arrLat)
+			arrPaths.Sort();
+			foreach (string s in arrPaths)
 			{
 				ListViewItem item = new ListViewItem(Path.GetFileName(s));
 				item.ImageIndex = 0;
@@ -224,13 +224,13 @@ namespace WeltaRel
 			}
 			// Add the files in that directory to the ListView.
 			string[] files = Directory.GetFiles(path);
-			arrLat = new ArrayList(files.Length);
+			arrPaths = new ArrayList(files.Length);
 			for (int cnt = 0; cnt < files.Length; cnt++)
 			{
-				arrLat.Add(files[cnt]);
+				arrPaths.Add(files[cnt]);
 			}
-			arrLat.Sort();
-			foreach (string s in arrLat)
+			arrPaths.Sort();
+			foreach (string s in arrPaths)
 			{
 				// Only the last four characters are compared, case-sensitively, so "NOTES.TXT" is
 				// hidden and a name shorter than four chars yields "".

@@ -421,7 +421,7 @@ namespace Tests
         public void The_chosen_file_header_fills_the_field_list()
         {
             Assert.Equal(2, pickerIcons);
-            Assert.EndsWith("/cams.txt", Phone.Field<TextBox>(form, "tbPathTrack").Text);
+            Assert.EndsWith("/cams.txt", Phone.Field<TextBox>(form, "tbPathFileSpeedCam").Text);
             Assert.Equal(new[] { "id", "lon", "lat", "kind", "limit", "dir_type", "dir" }, Phone.Field<ComboBox>(form, "cbFieldName").Items.Cast<string>());
         }
 
