@@ -183,7 +183,6 @@ namespace QualeTra
 		private void ReadTrackList()
 		{
 			LV_Tracks.Items.Clear();
-			string tqq= Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_FormatTrack", "0").ToString();
 
 			string d="";
 			string path1=Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_PathTrack", "").ToString();
@@ -240,8 +239,7 @@ namespace QualeTra
 							h=1;
 						}
 						subItem2.Text="";
-						string cc=fname;
-						subItem1.Text=cc;
+						subItem1.Text=fname;
 						item.ImageIndex=h;
 						item.SubItems.Add(subItem1);
 						item.SubItems.Add(subItem2);
@@ -261,18 +259,15 @@ namespace QualeTra
 
 		private void mOpenYandex_Click(object sender, System.EventArgs e)
 		{
-
-			string exep=exebs;
-
 			// SPath is empty until an item is selected; its extension is then empty too, and nothing
 			// is opened.
-			string tq =Path.GetExtension(SPath).ToLower();
-			if (tq.Equals(".gpx"))
+			string ext =Path.GetExtension(SPath).ToLower();
+			if (ext.Equals(".gpx"))
 			{
-				if(System.IO.File.Exists(exep)==true)
+				if(System.IO.File.Exists(exebs)==true)
 				{
 					ProcessStartInfo psi = new ProcessStartInfo();
-					psi.FileName = exep;
+					psi.FileName = exebs;
 					psi.UseShellExecute = true;
 					Process p = Process.Start(psi);
 				}
@@ -298,23 +293,23 @@ namespace QualeTra
 		{
 			// The storage card folder name is prefixed so an installation on the card is preferred
 			// over one in main memory.
-			string locale_cardpath=Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory", "Folder","").ToString();
+			string cardFolder=Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory", "Folder","").ToString();
 
-			string tkk="\\"+locale_cardpath+@"\Program Files\yandexmaps\yandexmaps.exe";
+			string yandexPath="\\"+cardFolder+@"\Program Files\yandexmaps\yandexmaps.exe";
 
-			string tkk1="\\"+locale_cardpath+@"\Program Files\GoogleMaps\GoogleMaps.exe";
+			string googlePath="\\"+cardFolder+@"\Program Files\GoogleMaps\GoogleMaps.exe";
 
-			if (System.IO.File.Exists(tkk)==true)
+			if (System.IO.File.Exists(yandexPath)==true)
 			{
 				// Both probes start from the fixed install paths, so a card prefix set by an earlier
 				// selection is never added twice.
-				exebs="\\"+locale_cardpath+@"\Program Files\yandexmaps\yandexmaps.exe";
+				exebs="\\"+cardFolder+@"\Program Files\yandexmaps\yandexmaps.exe";
 
 			}
 			else
 			{
-				tkk=@"\Program Files\yandexmaps\yandexmaps.exe";
-				if (System.IO.File.Exists(tkk)==true)
+				yandexPath=@"\Program Files\yandexmaps\yandexmaps.exe";
+				if (System.IO.File.Exists(yandexPath)==true)
 				{
 					exebs=@"\Program Files\yandexmaps\yandexmaps.exe";
 
@@ -324,14 +319,14 @@ namespace QualeTra
 					exebs="";
 				}
 			}
-			if (System.IO.File.Exists(tkk1)==true)
+			if (System.IO.File.Exists(googlePath)==true)
 			{
-				googleexebs="\\"+locale_cardpath+@"\Program Files\GoogleMaps\GoogleMaps.exe";
+				googleexebs="\\"+cardFolder+@"\Program Files\GoogleMaps\GoogleMaps.exe";
 			}
 			else
 			{
-				tkk1=@"\Program Files\GoogleMaps\GoogleMaps.exe";
-				if (System.IO.File.Exists(tkk1)==true)
+				googlePath=@"\Program Files\GoogleMaps\GoogleMaps.exe";
+				if (System.IO.File.Exists(googlePath)==true)
 				{
 					googleexebs=@"\Program Files\GoogleMaps\GoogleMaps.exe";
 				}
@@ -370,11 +365,10 @@ namespace QualeTra
 
 		private void mOpenGoogle_Click(object sender, System.EventArgs e)
 		{
-			string exep=googleexebs;
-			string t =Path.GetExtension(SPath).ToLower();
-			if (t.Equals(".kml"))
+			string ext =Path.GetExtension(SPath).ToLower();
+			if (ext.Equals(".kml"))
 			{
-				if(System.IO.File.Exists(exep)==true)
+				if(System.IO.File.Exists(googleexebs)==true)
 				{
 					ProcessStartInfo psi = new ProcessStartInfo();
 					// Unlike the Yandex handler, the track file itself is opened through the
