@@ -842,7 +842,7 @@ namespace TorneNo
 
             Localization();
 
-			GetRegDate();
+			GetRegData();
 			UpdateGPS();
 
 			tcSettings.SelectedIndex = 0;
@@ -1088,7 +1088,7 @@ namespace TorneNo
             xmlReaderF.Close();
         }
 
-		private void GetRegDate()
+		private void GetRegData()
 		{
             // Read every stored setting into the public string fields. The third argument is the
             // default used when a value is missing: 5, 10, "0", empty path, 500 for radar distance
@@ -1353,7 +1353,7 @@ namespace TorneNo
                     Registry.SetValue(keyLocalDC, "BL_GPS_FormatTrack", "1");
                 }
 
-				GetRegDate();
+				GetRegData();
 				UpdateGPS();
 			}
             // SMS
@@ -1372,7 +1372,7 @@ namespace TorneNo
                     Registry.SetValue(keyLocalDC, "BL_GPS_SendSMSAuto", "1");
                 }
 
-                GetRegDate();
+                GetRegData();
                 UpdateSMS();
             }
             // Time & Speed
@@ -1390,7 +1390,7 @@ namespace TorneNo
                 {
                 }
                 Registry.SetValue(keyLocalDC, "BL_GPS_SpeedCam_Distance", tbDalnostSpeedCam.Text);
-                GetRegDate();
+                GetRegData();
                 UpdateTimeSpeed();
             }
             // Skin
@@ -1404,7 +1404,7 @@ namespace TorneNo
                 {
                     Registry.SetValue(keyLocalDC, "BL_GPS_NameSkin", "white");
                 }
-                GetRegDate();
+                GetRegData();
                 UpdateSkin();
             }
             // Lang
@@ -1503,7 +1503,7 @@ namespace TorneNo
 
             ProcessInfo prcinf = new ProcessInfo();
             CreateProcess(fileName, "", prcinf);
-            GetRegDate();
+            GetRegData();
             UpdateSMS();
         }
 

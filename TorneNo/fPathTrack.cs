@@ -61,8 +61,8 @@ namespace TorneNo
 			if (PathTrack.Trim().Equals("")) {
 				if (FormatTrack.Equals("0")) {
 					string labwpt = "\\yandexmaps\\waypoints\\";
-					string nameext = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory", "Folder", "").ToString();
-					string ss = "\\" + nameext + labwpt; 
+					string cardFolder = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\StorageManager\Profiles\SDMemory", "Folder", "").ToString();
+					string ss = "\\" + cardFolder + labwpt; 
 					if (Directory.Exists(ss))
 						{ labwpt = ss; }
 					else
@@ -70,8 +70,8 @@ namespace TorneNo
 							ss = labwpt; 
 							if (Directory.Exists(ss))
 								{ ss = labwpt; labwpt = ss;}
-							else {if (Directory.Exists("\\" + nameext + ss))
-								{ labwpt = "\\" + nameext + ss;}	}
+							else {if (Directory.Exists("\\" + cardFolder + ss))
+								{ labwpt = "\\" + cardFolder + ss;}	}
 						}
 					PathTrack = labwpt;
 					}
