@@ -1228,10 +1228,6 @@ namespace CyneRel
                         SPS_BALL2D_X = 235;
                         SPS_BALL2D_Y = -180;
 
-                        // Both arrays are replaced by the getter results on the next lines. The
-                        // pre-sized allocations only matter if a getter throws.
-                        satInSol = new Satellite[position.SatellitesInViewCount];
-                        satInView = new Satellite[position.SatelliteCount];
                         satInView = position.GetSatellitesInView();
                         satInSol = position.GetSatellitesInSolution();
 
@@ -1485,11 +1481,7 @@ namespace CyneRel
                                     MKsec = "0" + MKsec;
                                 }
 
-                                string sbPS = "";
-
-                                sbPS = MKhour + ":" + MKmin + ":" + MKsec;
-
-                                Microsoft.Win32.Registry.SetValue(keyLocalDC, "BL_GPS_StatTimeMarshrut", sbPS);
+                                Microsoft.Win32.Registry.SetValue(keyLocalDC, "BL_GPS_StatTimeMarshrut", MKhour + ":" + MKmin + ":" + MKsec);
 
                                 // BL_GPS_SynchroTime is a one-shot request. The clock is set once
                                 // from the GPS time and the flag is cleared.
@@ -1784,9 +1776,8 @@ namespace CyneRel
                         fileTrack = pathTrack + prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy + ".kml";
                     }
 
-                    string headTrack = "";
                     // The file name without its extension doubles as the GPX track name.
-                    headTrack = prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy;
+                    string headTrack = prefixTrack + God + Mesyac + Den + "_" + Chasy + Minuty + Secundy;
 
                     try
                     {
@@ -1816,35 +1807,35 @@ namespace CyneRel
                     }
                     else
                     {
-                        tw.WriteLine(("<?xml version='1.0' encoding='UTF-8'?>"));
+                        tw.WriteLine("<?xml version='1.0' encoding='UTF-8'?>");
                         // The KML body holds the coordinate line, followed by a copy of the points
                         // in GPX trkpt form.
-                        tw.WriteLine(("  <kml xmlns='http://earth.google.com/kml/2.1'>"));
-                        tw.WriteLine(("\t    <Folder>"));
-                        tw.WriteLine(("\t\t    <Placemark id='linestring1'>"));
-                        tw.WriteLine(("  \t\t    <name>Manila GPS Tracker</name>"));
-                        tw.WriteLine(("  \t\t    <description>The route is constructed Manila GPS Tracker.</description>"));
-                        tw.WriteLine(("\t    \t    <Style id=\"linestyleExample\">"));
-                        tw.WriteLine(("\t    \t    <LineStyle>"));
-                        tw.WriteLine(("\t    \t    \t<color>7fff0000</color>"));
-                        tw.WriteLine(("\t    \t    \t<width>4</width>"));
-                        tw.WriteLine(("\t    \t    </LineStyle>"));
-                        tw.WriteLine(("\t    \t    </Style>"));
-                        tw.WriteLine(("\t    \t    <LineString>"));
-                        tw.WriteLine(("\t    \t    \t<extrude>1</extrude>"));
-                        tw.WriteLine(("\t    \t    \t<altitudeMode>relativeToGround</altitudeMode>"));
-                        tw.WriteLine(("\t\t\t        <coordinates>"));
+                        tw.WriteLine("  <kml xmlns='http://earth.google.com/kml/2.1'>");
+                        tw.WriteLine("\t    <Folder>");
+                        tw.WriteLine("\t\t    <Placemark id='linestring1'>");
+                        tw.WriteLine("  \t\t    <name>Manila GPS Tracker</name>");
+                        tw.WriteLine("  \t\t    <description>The route is constructed Manila GPS Tracker.</description>");
+                        tw.WriteLine("\t    \t    <Style id=\"linestyleExample\">");
+                        tw.WriteLine("\t    \t    <LineStyle>");
+                        tw.WriteLine("\t    \t    \t<color>7fff0000</color>");
+                        tw.WriteLine("\t    \t    \t<width>4</width>");
+                        tw.WriteLine("\t    \t    </LineStyle>");
+                        tw.WriteLine("\t    \t    </Style>");
+                        tw.WriteLine("\t    \t    <LineString>");
+                        tw.WriteLine("\t    \t    \t<extrude>1</extrude>");
+                        tw.WriteLine("\t    \t    \t<altitudeMode>relativeToGround</altitudeMode>");
+                        tw.WriteLine("\t\t\t        <coordinates>");
                         tw.WriteLine(StringTrack);
-                        tw.WriteLine(("\t\t\t        </coordinates>"));
-                        tw.WriteLine(("\t\t        </LineString>"));
-                        tw.WriteLine(("\t\t    </Placemark>"));
-                        tw.WriteLine(("      </Folder>"));
-                        tw.WriteLine(("      <trk>"));
-                        tw.WriteLine(("          <trkseg>"));
+                        tw.WriteLine("\t\t\t        </coordinates>");
+                        tw.WriteLine("\t\t        </LineString>");
+                        tw.WriteLine("\t\t    </Placemark>");
+                        tw.WriteLine("      </Folder>");
+                        tw.WriteLine("      <trk>");
+                        tw.WriteLine("          <trkseg>");
                         tw.WriteLine(StringMarshrut);
-                        tw.WriteLine(("          </trkseg>"));
-                        tw.WriteLine(("      </trk>"));
-                        tw.WriteLine(("</kml>"));
+                        tw.WriteLine("          </trkseg>");
+                        tw.WriteLine("      </trk>");
+                        tw.WriteLine("</kml>");
                     }
                         // The file is written in ASCII, so any non-ASCII character in the content
                         // becomes '?'.
@@ -1875,7 +1866,7 @@ namespace CyneRel
             // rather than ending the tracker from this thread.
             try
             {
-                TimeOutSend = (Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSTime", "").ToString()))*1000;
+                TimeOutSend = (Convert.ToInt32(Microsoft.Win32.Registry.GetValue(keyLocalDC, "BL_GPS_SendSMSTime", "").ToString()))*TO_1sec;
             }
             catch
             {
