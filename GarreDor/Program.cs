@@ -24,7 +24,7 @@ namespace GarreDor
         public static int gorizont0 = Convert.ToInt32(Registry.GetValue(keyLocalDC, "BL_GPS_Gorizont0", 90));
         public static int gorizont;
 
-        public static HTCGSensor nw = new HTCGSensor();
+        public static HTCGSensor gsensor = new HTCGSensor();
         public static SensorData sd;
 
         static void Main(string[] args)
@@ -57,7 +57,7 @@ namespace GarreDor
                 while (Convert.ToInt32(Registry.GetValue(keyLocalDC, "BL_GGorizont_On", "0")) == 1)   // 1= ON; 0= OFF
                 {
                     // A new thread is started every pass and none is joined, so a slow sensor read
-                    // can overlap the next one, and all of them share nw and sd.
+                    // can overlap the next one, and all of them share gsensor and sd.
                     System.Threading.Thread a = new Thread(UpdateGsensor);
                     a.Start();
 
@@ -82,7 +82,7 @@ namespace GarreDor
         static void UpdateGsensor()
         {
            // нить потока
-                nw.GetSensorData(ref sd);
+                gsensor.GetSensorData(ref sd);
                 Registry.SetValue(keyLocalDC, "BL_GPS_GorizontX", sd.AngleX, RegistryValueKind.DWord); 
                 Registry.SetValue(keyLocalDC, "BL_GPS_GorizontY", sd.AngleY, RegistryValueKind.DWord);
                 // Relative forward angle against the zero level read once at startup; e.g. AngleY
@@ -99,7 +99,7 @@ namespace GarreDor
             Registry.SetValue(keyLocalDC, "BL_GPS_GorizontY_Str", "--");
             // Disposed only on the off path; an exception skips it because the catch swallows
             // everything.
-            nw.Dispose();
+            gsensor.Dispose();
         }
 
     } // End of class
